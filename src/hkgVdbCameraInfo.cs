@@ -1,0 +1,8 @@
+/// <summary>
+/// Size pins the managed layout to the native 96 bytes; the field fills only the start.
+/// </summary>
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 96)]
+[System.Runtime.CompilerServices.NativeCppClass]
+internal struct hkgVdbCameraInfo {
+	long opaque;
+}
