@@ -5,4 +5,5 @@
 [System.Runtime.CompilerServices.NativeCppClass]
 internal struct hkgVdbCameraInfo {
 	long opaque;
+	internal hkgVdbCameraType type;
 }

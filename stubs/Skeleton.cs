@@ -1,0 +1,924 @@
+// Stands in for the native engine SDK, which is not available here; this is not its code.
+// Skeleton: members that still throw belong to a later issue.
+using System;
+using System.Collections.Generic;
+using Havok.Vdb;
+using Color = System.Windows.Media.Color;
+
+// Native structs: global namespace (hk*, hkg*, HKG_*)
+internal struct hkVdbClient
+{
+    long opaque;
+}
+internal struct hkVdbClientInfo
+{
+    long opaque;
+}
+internal struct hkVdbConnection
+{
+    long opaque;
+}
+internal struct hkVdbNetworkConnection
+{
+    long opaque;
+}
+internal struct hkVdbPlaybackConnection
+{
+    long opaque;
+}
+internal struct hkVdbNoOpConnection
+{
+    long opaque;
+}
+internal struct hkVdbConnectionUse
+{
+    internal enum Enum : int
+    {
+        kPlayback,
+        ACTIVE,
+        ALL,
+    }
+}
+internal struct hkVdbObjectHandler
+{
+    long opaque;
+}
+internal struct hkVdbFileHandler
+{
+    long opaque;
+}
+internal struct hkVdbProcessHandler
+{
+    long opaque;
+}
+internal struct hkVdbPlaybackHandler
+{
+    long opaque;
+}
+internal struct hkVdbCustomHandler
+{
+    long opaque;
+}
+internal struct hkVdbProgressReporter
+{
+    long opaque;
+}
+internal struct hkVdbFrame
+{
+    long opaque;
+}
+internal struct hkVdbFrameList
+{
+    long opaque;
+}
+internal struct hkVdbCmd
+{
+    long opaque;
+}
+internal struct hkVdbCmdBlock
+{
+    long opaque;
+}
+internal struct hkVdbCmdSignalContext
+{
+    long opaque;
+}
+internal struct hkVdbTimerTask
+{
+    long opaque;
+}
+internal struct hkVdbMemStats
+{
+    long opaque;
+}
+internal struct hkVdbCmdSignals
+{
+    internal struct SetupInfoUpdatedSignal
+    {
+        long opaque;
+    }
+    internal struct ServerSettingsUpdatedSignal
+    {
+        long opaque;
+    }
+    internal struct PlaybackInfoUpdatedSignal
+    {
+        long opaque;
+    }
+    internal struct PlaybackSaveSignal
+    {
+        long opaque;
+    }
+    internal struct ProcessesUpdatedSignal
+    {
+        long opaque;
+    }
+    internal struct PerfStatsUpdatedSignal
+    {
+        long opaque;
+    }
+    internal struct MemStatsUpdatedSignal
+    {
+        long opaque;
+    }
+    internal struct FrameStatsUpdatedSignal
+    {
+        long opaque;
+    }
+    internal struct DisplayOptionsUpdatedSignal
+    {
+        long opaque;
+    }
+    internal struct GeometryCmdReceivedSignal
+    {
+        long opaque;
+    }
+    internal struct DisplayCmdReceivedSignal
+    {
+        long opaque;
+    }
+    internal struct FlushDisplaySignal
+    {
+        long opaque;
+    }
+    internal struct CameraCmdReceivedSignal
+    {
+        long opaque;
+    }
+    internal struct TextCmdReceivedSignal
+    {
+        long opaque;
+    }
+    internal struct ObjectTypeRegisteredSignal
+    {
+        long opaque;
+    }
+    internal struct ObjectsCmdReceivedSignal
+    {
+        long opaque;
+    }
+    internal struct ConnectivityCmdReceivedSignal
+    {
+        long opaque;
+    }
+    internal struct ObjectCacheEntriesDisposedSignal
+    {
+        long opaque;
+    }
+    internal struct InternalObjectsCmdReceivedSignal
+    {
+        long opaque;
+    }
+    internal struct InternalObjectCacheEntriesDisposedSignal
+    {
+        long opaque;
+    }
+    internal struct FileReceivedSignal
+    {
+        long opaque;
+    }
+}
+internal struct hkAsyncThreadPool
+{
+    long opaque;
+}
+internal struct hkTaskQueue
+{
+    long opaque;
+}
+internal struct hkMemoryRouter
+{
+    long opaque;
+}
+internal struct hkMemorySystem
+{
+    internal struct MemoryStatistics
+    {
+        internal struct Entry
+        {
+            long opaque;
+        }
+    }
+}
+internal struct hkReferencedObject
+{
+    long opaque;
+}
+internal struct hkMonitorStream
+{
+    long opaque;
+}
+internal struct hkTransformf
+{
+    long opaque;
+}
+internal struct hkRotationf
+{
+    long opaque;
+}
+internal struct hkStringPtr
+{
+    long opaque;
+}
+internal struct hkgVdbRenderManager
+{
+    long opaque;
+}
+internal struct hkgVdbRenderObjects
+{
+    long opaque;
+}
+internal enum hkgVdbCameraType : int
+{
+    TYPE_LOCAL,
+}
+internal enum HKG_WINDOW_MSG_STATUS : int
+{
+    HKG_WINDOW_MSG_TERMINATE,
+}
+internal enum HKG_KEY_NAVIGATION_DIRECTION : int
+{
+}
+internal enum HKG_KEYBOARD_VKEY : int
+{
+    BACK = 0x08,
+    TAB = 0x09,
+    RETURN = 0x0D,
+    SHIFT = 0x10,
+    CONTROL = 0x11,
+    MENU = 0x12,
+    CAPITAL = 0x14,
+    ESCAPE = 0x1B,
+    SPACE = 0x20,
+    END = 0x23,
+    HOME = 0x24,
+    LEFT = 0x25,
+    UP = 0x26,
+    RIGHT = 0x27,
+    DOWN = 0x28,
+    INSERT = 0x2D,
+    DELETE = 0x2E,
+    LWIN = 0x5B,
+    RWIN = 0x5C,
+    APPS = 0x5D,
+    NUMPAD0 = 0x60,
+    NUMPAD1 = 0x61,
+    NUMPAD2 = 0x62,
+    NUMPAD3 = 0x63,
+    NUMPAD4 = 0x64,
+    NUMPAD5 = 0x65,
+    NUMPAD6 = 0x66,
+    NUMPAD7 = 0x67,
+    NUMPAD8 = 0x68,
+    NUMPAD9 = 0x69,
+    MULTIPLY = 0x6A,
+    ADD = 0x6B,
+    SEPARATOR = 0x6C,
+    SUBTRACT = 0x6D,
+    DECIMAL = 0x6E,
+    DIVIDE = 0x6F,
+    F1 = 0x70,
+    F2 = 0x71,
+    F3 = 0x72,
+    F4 = 0x73,
+    F5 = 0x74,
+    F6 = 0x75,
+    F7 = 0x76,
+    F8 = 0x77,
+    F9 = 0x78,
+    F10 = 0x79,
+    F11 = 0x7A,
+    F12 = 0x7B,
+    F13 = 0x7C,
+    F14 = 0x7D,
+    F15 = 0x7E,
+    F16 = 0x7F,
+    F17 = 0x80,
+    F18 = 0x81,
+    F19 = 0x82,
+    F20 = 0x83,
+    F21 = 0x84,
+    F22 = 0x85,
+    F23 = 0x86,
+    F24 = 0x87,
+    NUMLOCK = 0x90,
+    SCROLL = 0x91,
+}
+namespace hkg.flags
+{
+    internal enum HKG_WINDOW_CREATE_FLAG : uint
+    {
+    }
+    internal enum HKG_WINDOW_BUFFERS : int
+    {
+    }
+}
+namespace hkReflect
+{
+    internal struct RecordVar
+    {
+        long opaque;
+    }
+}
+namespace hkUtf8
+{
+    internal struct Utf8FromWide
+    {
+        long opaque;
+    }
+}
+
+// Native structs: Module1 opaque helpers (global namespace)
+internal struct cv
+{
+    long opaque;
+}
+internal struct cj
+{
+    long opaque;
+}
+internal struct ci
+{
+    long opaque;
+}
+internal struct ce
+{
+    internal struct cf
+    {
+        long opaque;
+    }
+    internal struct ia
+    {
+        long opaque;
+    }
+    internal struct ja
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct cc
+{
+    internal struct cd
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct ca
+{
+    internal struct cb
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct fh
+{
+    long opaque;
+}
+internal struct fi
+{
+    long opaque;
+}
+internal struct fj
+{
+    long opaque;
+}
+internal struct fk
+{
+    long opaque;
+}
+internal struct fl
+{
+    long opaque;
+}
+internal struct fm
+{
+    long opaque;
+}
+internal struct fn
+{
+    long opaque;
+}
+internal struct fo
+{
+    long opaque;
+}
+internal struct fp
+{
+    long opaque;
+}
+internal struct fq
+{
+    long opaque;
+}
+internal struct fr
+{
+    long opaque;
+}
+internal struct fs
+{
+    long opaque;
+}
+internal struct ft
+{
+    long opaque;
+}
+internal struct fu
+{
+    long opaque;
+}
+internal struct gw
+{
+    long opaque;
+}
+internal struct gx
+{
+    long opaque;
+}
+internal struct gs
+{
+    internal struct gt
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct gu
+{
+    long opaque;
+}
+internal struct gv
+{
+    long opaque;
+}
+internal struct go
+{
+    long opaque;
+}
+internal struct hd
+{
+    long opaque;
+}
+internal struct hg
+{
+    long opaque;
+}
+internal struct hl
+{
+    long opaque;
+}
+internal struct hv
+{
+    long opaque;
+}
+internal struct ib
+{
+    long opaque;
+}
+internal struct ii
+{
+    long opaque;
+}
+internal struct ct
+{
+    long opaque;
+}
+internal struct jc
+{
+    long opaque;
+}
+internal struct jd
+{
+    long opaque;
+}
+internal struct je
+{
+    long opaque;
+}
+internal struct jf
+{
+    long opaque;
+}
+internal struct jg
+{
+    long opaque;
+}
+internal struct jh
+{
+    long opaque;
+}
+internal struct ju
+{
+    long opaque;
+}
+internal struct ka
+{
+    long opaque;
+}
+internal struct kf
+{
+    long opaque;
+}
+internal struct kr
+{
+    long opaque;
+}
+internal struct bz
+{
+    internal struct hu
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct br
+{
+    internal struct hz
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bq
+{
+    internal struct hy
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bx
+{
+    internal struct ih
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bk
+{
+    internal struct iv
+    {
+        long opaque;
+    }
+    internal struct js
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bv
+{
+    internal struct iy
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bu
+{
+    internal struct ix
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bw
+{
+    internal struct iz
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bt
+{
+    internal struct iw
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bl
+{
+    internal struct jt
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bm
+{
+    internal struct jz
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bj
+{
+    internal struct ke
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct bi
+{
+    internal struct kd
+    {
+        long opaque;
+    }
+    internal struct Slot
+    {
+        long opaque;
+    }
+}
+internal struct PaddingBlock01
+{
+    long opaque;
+}
+internal struct PaddingBlock02
+{
+    long opaque;
+}
+internal struct PaddingBlock03
+{
+    long opaque;
+}
+internal struct PaddingBlock04
+{
+    long opaque;
+}
+internal struct PaddingBlock05
+{
+    long opaque;
+}
+internal struct PaddingBlock07
+{
+    long opaque;
+}
+internal struct PaddingBlock08
+{
+    long opaque;
+}
+internal struct PaddingBlock09
+{
+    long opaque;
+}
+internal struct PaddingBlock10
+{
+    long opaque;
+}
+internal struct PaddingBlock11
+{
+    long opaque;
+}
+internal struct PaddingBlock12
+{
+    long opaque;
+}
+internal struct PaddingBlock13
+{
+    long opaque;
+}
+internal struct PaddingBlock14
+{
+    long opaque;
+}
+internal struct PaddingBlock15
+{
+    long opaque;
+}
+internal struct PaddingBlock16
+{
+    long opaque;
+}
+internal struct PaddingBlock17
+{
+    long opaque;
+}
+internal struct PaddingBlock18
+{
+    long opaque;
+}
+internal struct PaddingBlock19
+{
+    long opaque;
+}
+internal struct PaddingBlock20
+{
+    long opaque;
+}
+internal struct PaddingBlock21
+{
+    long opaque;
+}
+internal struct PaddingBlock22
+{
+    long opaque;
+}
+
+// VdbInterop
+internal static unsafe partial class VdbInterop
+{
+    internal static uint _clr;
+    internal static int get_frameState(hkVdbClient* client) => throw new System.NotImplementedException();
+    internal static hkVdbConnection* get_connection(hkVdbClient* client, hkVdbConnectionUse.Enum use) => throw new System.NotImplementedException();
+    internal static hkVdbNetworkConnection* downcast_to_hkVdbNetworkConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
+    internal static hkVdbPlaybackConnection* downcast_to_hkVdbPlaybackConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
+    internal static hkVdbNoOpConnection* downcast_to_hkVdbNoOpConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
+    internal static hkVdbConnection* get_next(hkVdbNoOpConnection* connection) => throw new System.NotImplementedException();
+    internal static hkMemoryRouter* hkMemory_getMemoryRouter() => throw new System.NotImplementedException();
+    internal static void hkMemory_setThreadLocalRouter(hkMemorySystem* memory, hkMemoryRouter* router) => throw new System.NotImplementedException();
+    internal static hkMemorySystem* hkDefaultMemory_instance() => throw new System.NotImplementedException();
+    internal static void hkMemory_setDefaultAllocatorForCurrentThread(hkMemorySystem* memory) => throw new System.NotImplementedException();
+    internal static void* hkMemory_bufAlloc(int size) => throw new System.NotImplementedException();
+    internal static void hkMemory_bufFree(void* p, int size) => throw new System.NotImplementedException();
+    internal static void hkReferencedObject_addReference(hkReferencedObject* obj) => throw new System.NotImplementedException();
+    internal static Color ReadColorCopy(uint hkcolor) => throw new System.NotImplementedException();
+    internal static Vector ReadVector(hkVector4f* hkvec) => throw new System.NotImplementedException();
+    internal static hkVdbObjectHandler* hkVdbClient_getObjectHandler(hkVdbClient* client) => throw new System.NotImplementedException();
+    internal static int hkVdbObjectHandler_getLiveObjectCount(hkVdbObjectHandler* handler) => throw new System.NotImplementedException();
+    internal static int hkVdbObjectHandler_getObjectCount(hkVdbObjectHandler* handler) => throw new System.NotImplementedException();
+    internal static int get_tweaksUseActiveSnapshot(hkVdbObjectHandler* handler) => throw new System.NotImplementedException();
+    internal static ObjectHandlerSignaler* ObjectHandlerSignaler_new(ObjectHandlerSignaler* mem, ObjectHandler owner, hkVdbClient* client) => throw new System.NotImplementedException();
+    internal static hkgCamera* hkgViewport_getRenderCamera(hkgViewport* viewport) => throw new System.NotImplementedException();
+    internal static hkVector4f* hkgCamera_getFrom(hkgCamera* camera) => throw new System.NotImplementedException();
+    internal static hkVector4f* hkgCamera_getTo(hkgCamera* camera) => throw new System.NotImplementedException();
+    internal static hkgDisplayContext* hkgPlugin_getContext(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
+    internal static hkgViewport* hkgContext_getCurrentViewport(hkgDisplayContext* context) => throw new System.NotImplementedException();
+}
+
+// Hkg
+internal static unsafe partial class Hkg
+{
+    internal static VdbSystem* VdbSystem_get() => throw new System.NotImplementedException();
+    internal static void VdbSystem_addReference(VdbSystem* system) => throw new System.NotImplementedException();
+    internal static void VdbSystem_removeReference(VdbSystem* system) => throw new System.NotImplementedException();
+    internal static void VdbSystem_checkThread(VdbSystem* system) => throw new System.NotImplementedException();
+    internal static void* vdbAlloc(int size) => throw new System.NotImplementedException();
+    internal static void vdbFree(void* p, int size) => throw new System.NotImplementedException();
+    internal static void hkReferencedObject_addReference(hkReferencedObject* obj) => throw new System.NotImplementedException();
+    internal static hkVdbCustomHandler* hkVdbClient_getCustomHandler(hkVdbClient* client) => throw new System.NotImplementedException();
+    internal static CustomHandlerSignaler* CustomHandlerSignaler_construct(CustomHandlerSignaler* mem, CustomHandler owner, hkVdbClient* client) => throw new System.NotImplementedException();
+    internal static hkVdbConnection* hkVdbClient_getConnection(hkVdbClient* client, hkVdbConnectionUse.Enum use) => throw new System.NotImplementedException();
+    internal static void* hkVdbConnection_getRemote(hkVdbConnection* connection) => throw new System.NotImplementedException();
+    internal static hkVdbTimerTask* hkVdbClient_getTimerTask(hkVdbClient* client) => throw new System.NotImplementedException();
+    internal static void hkVdbTimerTask_addSignalSet(hkVdbTimerTask* task, hkVdbCmdSignals* signals) => throw new System.NotImplementedException();
+    internal static void hkVdbTimerTask_removeSignalSet(hkVdbTimerTask* task, hkVdbCmdSignals* signals) => throw new System.NotImplementedException();
+    internal static hkgVdbWidgetManager* hkgVdbPlugin_getWidgetManager(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
+    internal static hkgVdbRenderManager* hkgVdbPlugin_getRenderManager(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
+    internal static hkgWindow* hkgVdbPlugin_getWindow(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
+    internal static hkgVdbStatLineGraphWidget* hkgVdbWidgetManager_getStatLineGraphWidget(hkgVdbWidgetManager* manager) => throw new System.NotImplementedException();
+    internal static hkgVdbSelectionWidget* hkgVdbWidgetManager_getSelectionWidget(hkgVdbWidgetManager* manager) => throw new System.NotImplementedException();
+    internal static void hkgVdbStatLineGraphWidget_clearData(hkgVdbStatLineGraphWidget* widget) => throw new System.NotImplementedException();
+    internal static hkgVdbSelectionWidget.SelectionSet* hkgVdbSelectionWidget_getHighlightedObjects(hkgVdbSelectionWidget* widget) => throw new System.NotImplementedException();
+    internal static hkgVdbSelectionWidget.SelectionSet* hkgVdbSelectionWidget_getSelectedObjects(hkgVdbSelectionWidget* widget) => throw new System.NotImplementedException();
+    internal static int SelectionCountRecord_getSize(SelectionCountRecord* record) => throw new System.NotImplementedException();
+    internal static hkgVdbGeometryControl* hkgVdbRenderManager_getGeometryControl(hkgVdbRenderManager* manager) => throw new System.NotImplementedException();
+    internal static hkgVdbRenderObjects* hkgVdbGeometryControl_getRenderObjects(hkgVdbGeometryControl* control) => throw new System.NotImplementedException();
+    internal static int hkgVdbRenderObjects_getCount(hkgVdbRenderObjects* objects) => throw new System.NotImplementedException();
+    internal static void hkgWindowWpf_addTimerTask(hkgWindowWpf* window) => throw new System.NotImplementedException();
+    internal static void hkgWindowWpf_removeTimerTask(hkgWindowWpf* window) => throw new System.NotImplementedException();
+    internal static hkgViewport* hkgViewport_getNthViewport(hkgWindow* window, int n) => throw new System.NotImplementedException();
+    internal static void hkgViewport_setKeyNavigation(hkgViewport* viewport, HKG_KEY_NAVIGATION_DIRECTION direction, sbyte vkey) => throw new System.NotImplementedException();
+}
+
+internal unsafe partial class Module1
+{
+    internal static void ats(hkVdbCmdBlock* block) => throw new System.NotImplementedException();
+    internal static void btg(hkTransformf* transform) => throw new System.NotImplementedException();
+    internal static void bbs(hkVdbCmdSignals* signals) => throw new System.NotImplementedException();
+    internal static void byq(hl* block) => throw new System.NotImplementedException();
+    internal static void brb(hkStringPtr* str) => throw new System.NotImplementedException();
+    internal static void bnq(void* p, int size) => throw new System.NotImplementedException();
+    internal static void can(void* p, int size) => throw new System.NotImplementedException();
+    internal static void brm(void* p, int size) => throw new System.NotImplementedException();
+    internal static void byp(void* p, int size) => throw new System.NotImplementedException();
+    internal static void cky(void* p, int size) => throw new System.NotImplementedException();
+    internal static void delete(void* p, int size) => throw new System.NotImplementedException();
+    internal static void bol(cv* utf8) => throw new System.NotImplementedException();
+    internal static long bnr(hkVdbFrame* frame) => throw new System.NotImplementedException();
+    internal static long bns(hkVdbFrame* frame) => throw new System.NotImplementedException();
+    internal static long bnt(hkVdbFrame* frame) => throw new System.NotImplementedException();
+    internal static Havok.Vdb.ConnectionInfo bky(hkVdbConnection* connection) => throw new System.NotImplementedException();
+    internal static void bep(Havok.Vdb.ObjectHandlerSignaler* signaler, hkVdbClient** client) => throw new System.NotImplementedException();
+    internal static void bsj(PaddingBlock19* signal) => throw new System.NotImplementedException();
+    internal static void bsk(PaddingBlock03* signal) => throw new System.NotImplementedException();
+    internal static void bsl(PaddingBlock17* signal) => throw new System.NotImplementedException();
+    internal static void bsm(PaddingBlock18* signal) => throw new System.NotImplementedException();
+    internal static void bsn(PaddingBlock12* signal) => throw new System.NotImplementedException();
+    internal static void bso(PaddingBlock16* signal) => throw new System.NotImplementedException();
+    internal static void bsp(PaddingBlock15* signal) => throw new System.NotImplementedException();
+    internal static void bsq(PaddingBlock02* signal) => throw new System.NotImplementedException();
+    internal static void bsr(PaddingBlock14* signal) => throw new System.NotImplementedException();
+    internal static void bss(PaddingBlock09* signal) => throw new System.NotImplementedException();
+    internal static void bst(PaddingBlock07* signal) => throw new System.NotImplementedException();
+    internal static void bsu(PaddingBlock01* signal) => throw new System.NotImplementedException();
+    internal static void bsv(PaddingBlock04* signal) => throw new System.NotImplementedException();
+    internal static void bsw(PaddingBlock13* signal) => throw new System.NotImplementedException();
+    internal static void bsx(PaddingBlock22* signal) => throw new System.NotImplementedException();
+    internal static void bsy(PaddingBlock11* signal) => throw new System.NotImplementedException();
+    internal static void bsz(PaddingBlock05* signal) => throw new System.NotImplementedException();
+    internal static void bta(PaddingBlock10* signal) => throw new System.NotImplementedException();
+    internal static void btb(PaddingBlock21* signal) => throw new System.NotImplementedException();
+    internal static void btc(PaddingBlock20* signal) => throw new System.NotImplementedException();
+    internal static void btd(PaddingBlock08* signal) => throw new System.NotImplementedException();
+    internal static void bom(ce.Slot* slot) => throw new System.NotImplementedException();
+    internal static void bon(cc.Slot* slot) => throw new System.NotImplementedException();
+    internal static void boo(ca.Slot* slot) => throw new System.NotImplementedException();
+    internal static void bxp(gs.Slot* slot) => throw new System.NotImplementedException();
+    internal static void cch(bz.Slot* slot) => throw new System.NotImplementedException();
+    internal static void ccx(br.Slot* slot) => throw new System.NotImplementedException();
+    internal static void ccy(bq.Slot* slot) => throw new System.NotImplementedException();
+    internal static void cdj(bx.Slot* slot) => throw new System.NotImplementedException();
+    internal static void cer(bk.Slot* slot) => throw new System.NotImplementedException();
+    internal static void ceo(bv.Slot* slot) => throw new System.NotImplementedException();
+    internal static void cep(bu.Slot* slot) => throw new System.NotImplementedException();
+    internal static void cen(bw.Slot* slot) => throw new System.NotImplementedException();
+    internal static void ceq(bt.Slot* slot) => throw new System.NotImplementedException();
+    internal static void cge(bl.Slot* slot) => throw new System.NotImplementedException();
+    internal static void che(bm.Slot* slot) => throw new System.NotImplementedException();
+    internal static void cia(bj.Slot* slot) => throw new System.NotImplementedException();
+    internal static void cib(bi.Slot* slot) => throw new System.NotImplementedException();
+    internal static void bde(gv* handle) => throw new System.NotImplementedException();
+    internal static void bre(hkgWindow* window) => throw new System.NotImplementedException();
+    internal static void bqw(hkgWindow* window) => throw new System.NotImplementedException();
+    internal static void ayi(hkgWindowWpf* window) => throw new System.NotImplementedException();
+    internal static void ayj(hkgWindowWpf* window, void* unused) => throw new System.NotImplementedException();
+    internal static void aym(hkgWindowWpf* window) => throw new System.NotImplementedException();
+    internal static hkgVdbRenderManager* bto(long plugin) => throw new System.NotImplementedException();
+    internal static hkgVdbGeometryControl* bvp(hkgVdbRenderManager* renderManager) => throw new System.NotImplementedException();
+    internal static hkgVdbWidgetManager* bqf(long plugin) => throw new System.NotImplementedException();
+    internal static hkgVdbSelectionWidget* cah(hkgVdbWidgetManager* widgetManager) => throw new System.NotImplementedException();
+    internal static float* dqn(hkVector4f* v, int i) => throw new System.NotImplementedException();
+    internal static float* cby(hkVector4f* v, int i) => throw new System.NotImplementedException();
+    internal static hkVector4f* cbw(hkTransformf* t) => throw new System.NotImplementedException();
+    internal static hkRotationf* cbx(hkTransformf* t) => throw new System.NotImplementedException();
+    internal static Havok.Vdb.Rotation bag(hkRotationf* r) => throw new System.NotImplementedException();
+    internal static byte cbv(uint color) => throw new System.NotImplementedException();
+    internal static byte cbu(uint color) => throw new System.NotImplementedException();
+    internal static byte cbt(uint color) => throw new System.NotImplementedException();
+    internal static byte cbs(uint color) => throw new System.NotImplementedException();
+    internal static uint cbr(byte a, byte r, byte g, byte b) => throw new System.NotImplementedException();
+    internal static void byj(hd* array, int size) => throw new System.NotImplementedException();
+    internal static int byh(hg* array) => throw new System.NotImplementedException();
+    internal static ulong* byk(hg* array, int i) => throw new System.NotImplementedException();
+    internal static int ced(go* array) => throw new System.NotImplementedException();
+    internal static ulong* cec(go* array, int i) => throw new System.NotImplementedException();
+    internal static IList<string> bdw(ct* array, Havok.Vdb.Convert.Array.i.__l2.ig convert) => throw new System.NotImplementedException();
+    internal static int cjj(kr* stats) => throw new System.NotImplementedException();
+    internal static hkMemorySystem.MemoryStatistics.Entry* cji(kr* stats, int i) => throw new System.NotImplementedException();
+    internal static void chs(hkVersionReporter.PlatformInfo* info) => throw new System.NotImplementedException();
+}
