@@ -341,16 +341,8 @@ namespace Havok.Vdb
     // Havok.Vdb.NativeMethods
     internal static unsafe partial class NativeMethods
     {
-        internal static void* hkMemUtil_Allocate(int size) => throw new System.NotImplementedException();
-        internal static void hkMemUtil_Free(void* p, int size) => throw new System.NotImplementedException();
-        internal static void hkReferencedObject_addReference(hkReferencedObject* obj) => throw new System.NotImplementedException();
-        internal static hkMonitorStream* hkMonitorStream_getInstance() => throw new System.NotImplementedException();
-        internal static void hkMonitorStream_AutoPause_AutoPause(hkMonitorStream* stream) => throw new System.NotImplementedException();
         internal static hkVdbFileHandler* hkVdbClient_getFileHandler(hkVdbClient* client) => throw new System.NotImplementedException();
         internal static hkVdbPlaybackHandler* hkVdbClient_getPlaybackHandler(hkVdbClient* client) => throw new System.NotImplementedException();
-        internal static hkVdbFrameList* hkVdbClient_getFrameList(hkVdbClient* client) => throw new System.NotImplementedException();
-        internal static hkVdbFrame* hkVdbFrameList_getFrame(hkVdbFrameList* frameList, long frame) => throw new System.NotImplementedException();
-        internal static int hkVdbFrame_isPartial(hkVdbFrame* frame) => throw new System.NotImplementedException();
         internal static FileHandlerSignaler* FileHandlerSignaler_Construct(FileHandlerSignaler* mem, FileHandler owner, hkVdbClient* client) => throw new System.NotImplementedException();
         internal static PlaybackHandlerSignaler* PlaybackHandlerSignaler_Construct(PlaybackHandlerSignaler* mem, PlaybackHandler owner, hkVdbClient* client) => throw new System.NotImplementedException();
         internal static void ProcessHandlerSignaler_CanTweakObjectsChanged(ProcessHandlerSignaler* signaler) => throw new System.NotImplementedException();

@@ -75,6 +75,7 @@ internal struct hkVdbCmd
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 40)]
 internal struct hkVdbCmdBlock
 {
     long opaque;
@@ -91,88 +92,110 @@ internal struct hkVdbMemStats
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 352)]
 internal struct hkVdbCmdSignals
 {
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct SetupInfoUpdatedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct ServerSettingsUpdatedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct PlaybackInfoUpdatedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct PlaybackSaveSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct ProcessesUpdatedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct PerfStatsUpdatedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct MemStatsUpdatedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct FrameStatsUpdatedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct DisplayOptionsUpdatedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct GeometryCmdReceivedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct DisplayCmdReceivedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct FlushDisplaySignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct CameraCmdReceivedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct TextCmdReceivedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct ObjectTypeRegisteredSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct ObjectsCmdReceivedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct ConnectivityCmdReceivedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct ObjectCacheEntriesDisposedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct InternalObjectsCmdReceivedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct InternalObjectCacheEntriesDisposedSignal
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
     internal struct FileReceivedSignal
     {
         long opaque;
@@ -194,6 +217,7 @@ internal struct hkMemorySystem
 {
     internal struct MemoryStatistics
     {
+        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 56)]
         internal struct Entry
         {
             long opaque;
@@ -208,6 +232,7 @@ internal struct hkMonitorStream
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 64)]
 internal struct hkTransformf
 {
     long opaque;
@@ -477,6 +502,7 @@ internal struct hg
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct hl
 {
     long opaque;
@@ -684,86 +710,107 @@ internal struct bi
         long opaque;
     }
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock01
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock02
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock03
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock04
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock05
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock07
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock08
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock09
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock10
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock11
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock12
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock13
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock14
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock15
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock16
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock17
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock18
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock19
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock20
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock21
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct PaddingBlock22
 {
     long opaque;
@@ -773,21 +820,10 @@ internal struct PaddingBlock22
 internal static unsafe partial class VdbInterop
 {
     internal static uint _clr;
-    internal static int get_frameState(hkVdbClient* client) => throw new System.NotImplementedException();
-    internal static hkVdbConnection* get_connection(hkVdbClient* client, hkVdbConnectionUse.Enum use) => throw new System.NotImplementedException();
     internal static hkVdbNetworkConnection* downcast_to_hkVdbNetworkConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
     internal static hkVdbPlaybackConnection* downcast_to_hkVdbPlaybackConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
     internal static hkVdbNoOpConnection* downcast_to_hkVdbNoOpConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
     internal static hkVdbConnection* get_next(hkVdbNoOpConnection* connection) => throw new System.NotImplementedException();
-    internal static hkMemoryRouter* hkMemory_getMemoryRouter() => throw new System.NotImplementedException();
-    internal static void hkMemory_setThreadLocalRouter(hkMemorySystem* memory, hkMemoryRouter* router) => throw new System.NotImplementedException();
-    internal static hkMemorySystem* hkDefaultMemory_instance() => throw new System.NotImplementedException();
-    internal static void hkMemory_setDefaultAllocatorForCurrentThread(hkMemorySystem* memory) => throw new System.NotImplementedException();
-    internal static void* hkMemory_bufAlloc(int size) => throw new System.NotImplementedException();
-    internal static void hkMemory_bufFree(void* p, int size) => throw new System.NotImplementedException();
-    internal static void hkReferencedObject_addReference(hkReferencedObject* obj) => throw new System.NotImplementedException();
-    internal static Color ReadColorCopy(uint hkcolor) => throw new System.NotImplementedException();
-    internal static Vector ReadVector(hkVector4f* hkvec) => throw new System.NotImplementedException();
     internal static hkVdbObjectHandler* hkVdbClient_getObjectHandler(hkVdbClient* client) => throw new System.NotImplementedException();
     internal static int hkVdbObjectHandler_getLiveObjectCount(hkVdbObjectHandler* handler) => throw new System.NotImplementedException();
     internal static int hkVdbObjectHandler_getObjectCount(hkVdbObjectHandler* handler) => throw new System.NotImplementedException();
@@ -807,16 +843,9 @@ internal static unsafe partial class Hkg
     internal static void VdbSystem_addReference(VdbSystem* system) => throw new System.NotImplementedException();
     internal static void VdbSystem_removeReference(VdbSystem* system) => throw new System.NotImplementedException();
     internal static void VdbSystem_checkThread(VdbSystem* system) => throw new System.NotImplementedException();
-    internal static void* vdbAlloc(int size) => throw new System.NotImplementedException();
-    internal static void vdbFree(void* p, int size) => throw new System.NotImplementedException();
-    internal static void hkReferencedObject_addReference(hkReferencedObject* obj) => throw new System.NotImplementedException();
     internal static hkVdbCustomHandler* hkVdbClient_getCustomHandler(hkVdbClient* client) => throw new System.NotImplementedException();
     internal static CustomHandlerSignaler* CustomHandlerSignaler_construct(CustomHandlerSignaler* mem, CustomHandler owner, hkVdbClient* client) => throw new System.NotImplementedException();
-    internal static hkVdbConnection* hkVdbClient_getConnection(hkVdbClient* client, hkVdbConnectionUse.Enum use) => throw new System.NotImplementedException();
     internal static void* hkVdbConnection_getRemote(hkVdbConnection* connection) => throw new System.NotImplementedException();
-    internal static hkVdbTimerTask* hkVdbClient_getTimerTask(hkVdbClient* client) => throw new System.NotImplementedException();
-    internal static void hkVdbTimerTask_addSignalSet(hkVdbTimerTask* task, hkVdbCmdSignals* signals) => throw new System.NotImplementedException();
-    internal static void hkVdbTimerTask_removeSignalSet(hkVdbTimerTask* task, hkVdbCmdSignals* signals) => throw new System.NotImplementedException();
     internal static hkgVdbWidgetManager* hkgVdbPlugin_getWidgetManager(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
     internal static hkgVdbRenderManager* hkgVdbPlugin_getRenderManager(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
     internal static hkgWindow* hkgVdbPlugin_getWindow(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
@@ -837,61 +866,8 @@ internal static unsafe partial class Hkg
 
 internal unsafe partial class Module1
 {
-    internal static void ats(hkVdbCmdBlock* block) => throw new System.NotImplementedException();
-    internal static void btg(hkTransformf* transform) => throw new System.NotImplementedException();
-    internal static void bbs(hkVdbCmdSignals* signals) => throw new System.NotImplementedException();
-    internal static void byq(hl* block) => throw new System.NotImplementedException();
-    internal static void brb(hkStringPtr* str) => throw new System.NotImplementedException();
-    internal static void bnq(void* p, int size) => throw new System.NotImplementedException();
-    internal static void can(void* p, int size) => throw new System.NotImplementedException();
-    internal static void brm(void* p, int size) => throw new System.NotImplementedException();
-    internal static void byp(void* p, int size) => throw new System.NotImplementedException();
-    internal static void cky(void* p, int size) => throw new System.NotImplementedException();
-    internal static void delete(void* p, int size) => throw new System.NotImplementedException();
-    internal static void bol(cv* utf8) => throw new System.NotImplementedException();
-    internal static long bnr(hkVdbFrame* frame) => throw new System.NotImplementedException();
-    internal static long bns(hkVdbFrame* frame) => throw new System.NotImplementedException();
-    internal static long bnt(hkVdbFrame* frame) => throw new System.NotImplementedException();
     internal static Havok.Vdb.ConnectionInfo bky(hkVdbConnection* connection) => throw new System.NotImplementedException();
     internal static void bep(Havok.Vdb.ObjectHandlerSignaler* signaler, hkVdbClient** client) => throw new System.NotImplementedException();
-    internal static void bsj(PaddingBlock19* signal) => throw new System.NotImplementedException();
-    internal static void bsk(PaddingBlock03* signal) => throw new System.NotImplementedException();
-    internal static void bsl(PaddingBlock17* signal) => throw new System.NotImplementedException();
-    internal static void bsm(PaddingBlock18* signal) => throw new System.NotImplementedException();
-    internal static void bsn(PaddingBlock12* signal) => throw new System.NotImplementedException();
-    internal static void bso(PaddingBlock16* signal) => throw new System.NotImplementedException();
-    internal static void bsp(PaddingBlock15* signal) => throw new System.NotImplementedException();
-    internal static void bsq(PaddingBlock02* signal) => throw new System.NotImplementedException();
-    internal static void bsr(PaddingBlock14* signal) => throw new System.NotImplementedException();
-    internal static void bss(PaddingBlock09* signal) => throw new System.NotImplementedException();
-    internal static void bst(PaddingBlock07* signal) => throw new System.NotImplementedException();
-    internal static void bsu(PaddingBlock01* signal) => throw new System.NotImplementedException();
-    internal static void bsv(PaddingBlock04* signal) => throw new System.NotImplementedException();
-    internal static void bsw(PaddingBlock13* signal) => throw new System.NotImplementedException();
-    internal static void bsx(PaddingBlock22* signal) => throw new System.NotImplementedException();
-    internal static void bsy(PaddingBlock11* signal) => throw new System.NotImplementedException();
-    internal static void bsz(PaddingBlock05* signal) => throw new System.NotImplementedException();
-    internal static void bta(PaddingBlock10* signal) => throw new System.NotImplementedException();
-    internal static void btb(PaddingBlock21* signal) => throw new System.NotImplementedException();
-    internal static void btc(PaddingBlock20* signal) => throw new System.NotImplementedException();
-    internal static void btd(PaddingBlock08* signal) => throw new System.NotImplementedException();
-    internal static void bom(ce.Slot* slot) => throw new System.NotImplementedException();
-    internal static void bon(cc.Slot* slot) => throw new System.NotImplementedException();
-    internal static void boo(ca.Slot* slot) => throw new System.NotImplementedException();
-    internal static void bxp(gs.Slot* slot) => throw new System.NotImplementedException();
-    internal static void cch(bz.Slot* slot) => throw new System.NotImplementedException();
-    internal static void ccx(br.Slot* slot) => throw new System.NotImplementedException();
-    internal static void ccy(bq.Slot* slot) => throw new System.NotImplementedException();
-    internal static void cdj(bx.Slot* slot) => throw new System.NotImplementedException();
-    internal static void cer(bk.Slot* slot) => throw new System.NotImplementedException();
-    internal static void ceo(bv.Slot* slot) => throw new System.NotImplementedException();
-    internal static void cep(bu.Slot* slot) => throw new System.NotImplementedException();
-    internal static void cen(bw.Slot* slot) => throw new System.NotImplementedException();
-    internal static void ceq(bt.Slot* slot) => throw new System.NotImplementedException();
-    internal static void cge(bl.Slot* slot) => throw new System.NotImplementedException();
-    internal static void che(bm.Slot* slot) => throw new System.NotImplementedException();
-    internal static void cia(bj.Slot* slot) => throw new System.NotImplementedException();
-    internal static void cib(bi.Slot* slot) => throw new System.NotImplementedException();
     internal static void bde(gv* handle) => throw new System.NotImplementedException();
     internal static void bre(hkgWindow* window) => throw new System.NotImplementedException();
     internal static void bqw(hkgWindow* window) => throw new System.NotImplementedException();
@@ -902,22 +878,7 @@ internal unsafe partial class Module1
     internal static hkgVdbGeometryControl* bvp(hkgVdbRenderManager* renderManager) => throw new System.NotImplementedException();
     internal static hkgVdbWidgetManager* bqf(long plugin) => throw new System.NotImplementedException();
     internal static hkgVdbSelectionWidget* cah(hkgVdbWidgetManager* widgetManager) => throw new System.NotImplementedException();
-    internal static float* dqn(hkVector4f* v, int i) => throw new System.NotImplementedException();
-    internal static float* cby(hkVector4f* v, int i) => throw new System.NotImplementedException();
-    internal static hkVector4f* cbw(hkTransformf* t) => throw new System.NotImplementedException();
-    internal static hkRotationf* cbx(hkTransformf* t) => throw new System.NotImplementedException();
     internal static Havok.Vdb.Rotation bag(hkRotationf* r) => throw new System.NotImplementedException();
-    internal static byte cbv(uint color) => throw new System.NotImplementedException();
-    internal static byte cbu(uint color) => throw new System.NotImplementedException();
-    internal static byte cbt(uint color) => throw new System.NotImplementedException();
-    internal static byte cbs(uint color) => throw new System.NotImplementedException();
-    internal static uint cbr(byte a, byte r, byte g, byte b) => throw new System.NotImplementedException();
-    internal static void byj(hd* array, int size) => throw new System.NotImplementedException();
-    internal static int byh(hg* array) => throw new System.NotImplementedException();
-    internal static ulong* byk(hg* array, int i) => throw new System.NotImplementedException();
-    internal static int ced(go* array) => throw new System.NotImplementedException();
-    internal static ulong* cec(go* array, int i) => throw new System.NotImplementedException();
-    internal static IList<string> bdw(ct* array, Havok.Vdb.Convert.Array.i.__l2.ig convert) => throw new System.NotImplementedException();
     internal static int cjj(kr* stats) => throw new System.NotImplementedException();
     internal static hkMemorySystem.MemoryStatistics.Entry* cji(kr* stats, int i) => throw new System.NotImplementedException();
     internal static void chs(hkVersionReporter.PlatformInfo* info) => throw new System.NotImplementedException();
