@@ -25,6 +25,7 @@ namespace Havok.Vdb
 
     unsafe partial class SetupHandler
     {
+        internal SetupHandler(hkVdbClient* client, ObjectHandler objectHandler) => throw new System.NotImplementedException();
         private void DisposeImpl() => throw new System.NotImplementedException();
     }
 
@@ -36,6 +37,7 @@ namespace Havok.Vdb
 
     unsafe partial class ProcessHandler
     {
+        internal ProcessHandler(hkVdbClient* client, ObjectHandler objectHandler) => throw new System.NotImplementedException();
         private void DisposeImpl() => throw new System.NotImplementedException();
     }
 
@@ -58,12 +60,14 @@ namespace Havok.Vdb
 
     unsafe partial class CameraProperties
     {
+        internal CameraProperties(RenderSurface owner, string name) => throw new System.NotImplementedException();
         private hkgCamera* getCamera() => throw new System.NotImplementedException();
         private void UpdateCameraProperty(hkgCamera* camera, hkgViewport* viewport, string propertyName, object value) => throw new System.NotImplementedException();
     }
 
     unsafe partial class ProgressReporter
     {
+        internal ProgressReporter(hkVdbClient* client) => throw new System.NotImplementedException();
         private void AssertDisposed_Free() => throw new System.NotImplementedException();
     }
 
@@ -76,17 +80,24 @@ namespace Havok.Vdb
     public sealed partial class StatsHandler
     {
         public event TimerNodeChangedEventHandler TimerNodeChanged;
+        public event TimerNodesClearedEventHandler TimerNodesCleared;
+        internal unsafe StatsHandler(hkVdbClient* client) => throw new System.NotImplementedException();
+        public void Dispose() => throw new System.NotImplementedException();
     }
 
     // DisplayHandler
     public sealed partial class DisplayHandler
     {
         public readonly DisplayOptionsSetEventSource DisplayOptionsSet;
+        internal unsafe DisplayHandler(hkVdbClient* client) => throw new System.NotImplementedException();
+        public void Dispose() => throw new System.NotImplementedException();
     }
 
     // TextHandler
     public sealed partial class TextHandler
     {
+        internal unsafe TextHandler(hkVdbClient* client) => throw new System.NotImplementedException();
+        public void Dispose() => throw new System.NotImplementedException();
     }
 
     // Object model types
@@ -216,6 +227,7 @@ namespace Havok.Vdb
     public delegate void PerfStatsReceivedEventHandler(StatsHandler sender, PerfStatsReceivedEventArgs e);
     public delegate void MemStatsReceivedEventHandler(StatsHandler sender, MemStatsReceivedEventArgs e);
     public delegate void TimerNodeChangedEventHandler(StatsHandler sender, ITimerNode node);
+    public delegate void TimerNodesClearedEventHandler(StatsHandler sender);
     public class FrameCompletedEventSource
     {
         public void raise_Event(Client a1, FrameCompletedEventArgs a0) => throw new System.NotImplementedException();
