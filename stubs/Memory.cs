@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 using Havok.Vdb;
-using Color = System.Windows.Media.Color;
 
 /// <summary>A native array: data pointer, int size, int capacity.</summary>
 [StructLayout(LayoutKind.Sequential)]
@@ -143,9 +142,6 @@ internal static unsafe partial class VdbInterop
         }
         MemorySystem.t_router = IntPtr.Zero;
     }
-
-    internal static Color ReadColorCopy(uint hkcolor) { return Module1.ReadColor(hkcolor); }
-    internal static Vector ReadVector(hkVector4f* hkvec) { return Module1.ReadVector(hkvec); }
 }
 
 internal static unsafe partial class Hkg

@@ -10,10 +10,6 @@ internal struct hkVdbClient
 {
     long opaque;
 }
-internal struct hkVdbClientInfo
-{
-    long opaque;
-}
 internal struct hkVdbConnection
 {
     long opaque;
@@ -43,26 +39,6 @@ internal struct hkVdbObjectHandler
 {
     long opaque;
 }
-internal struct hkVdbFileHandler
-{
-    long opaque;
-}
-internal struct hkVdbProcessHandler
-{
-    long opaque;
-}
-internal struct hkVdbPlaybackHandler
-{
-    long opaque;
-}
-internal struct hkVdbCustomHandler
-{
-    long opaque;
-}
-internal struct hkVdbProgressReporter
-{
-    long opaque;
-}
 internal struct hkVdbFrame
 {
     long opaque;
@@ -85,10 +61,6 @@ internal struct hkVdbCmdSignalContext
     long opaque;
 }
 internal struct hkVdbTimerTask
-{
-    long opaque;
-}
-internal struct hkVdbMemStats
 {
     long opaque;
 }
@@ -213,16 +185,8 @@ internal struct hkMemoryRouter
 {
     long opaque;
 }
-internal struct hkMemorySystem
+internal partial struct hkMemorySystem
 {
-    internal struct MemoryStatistics
-    {
-        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 56)]
-        internal struct Entry
-        {
-            long opaque;
-        }
-    }
 }
 internal struct hkReferencedObject
 {
@@ -237,6 +201,7 @@ internal struct hkTransformf
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 48)]
 internal struct hkRotationf
 {
     long opaque;
@@ -245,21 +210,9 @@ internal struct hkStringPtr
 {
     long opaque;
 }
-internal struct hkgVdbRenderManager
-{
-    long opaque;
-}
-internal struct hkgVdbRenderObjects
-{
-    long opaque;
-}
 internal enum hkgVdbCameraType : int
 {
     TYPE_LOCAL,
-}
-internal enum HKG_WINDOW_MSG_STATUS : int
-{
-    HKG_WINDOW_MSG_TERMINATE,
 }
 internal enum HKG_KEY_NAVIGATION_DIRECTION : int
 {
@@ -329,15 +282,6 @@ internal enum HKG_KEYBOARD_VKEY : int
     NUMLOCK = 0x90,
     SCROLL = 0x91,
 }
-namespace hkg.flags
-{
-    internal enum HKG_WINDOW_CREATE_FLAG : uint
-    {
-    }
-    internal enum HKG_WINDOW_BUFFERS : int
-    {
-    }
-}
 namespace hkReflect
 {
     internal struct RecordVar
@@ -358,14 +302,6 @@ internal struct cv
 {
     long opaque;
 }
-internal struct cj
-{
-    long opaque;
-}
-internal struct ci
-{
-    long opaque;
-}
 internal struct ce
 {
     internal struct cf
@@ -380,6 +316,7 @@ internal struct ce
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -391,6 +328,7 @@ internal struct cc
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -402,72 +340,13 @@ internal struct ca
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
     }
 }
-internal struct fh
-{
-    long opaque;
-}
-internal struct fi
-{
-    long opaque;
-}
-internal struct fj
-{
-    long opaque;
-}
-internal struct fk
-{
-    long opaque;
-}
-internal struct fl
-{
-    long opaque;
-}
-internal struct fm
-{
-    long opaque;
-}
-internal struct fn
-{
-    long opaque;
-}
-internal struct fo
-{
-    long opaque;
-}
-internal struct fp
-{
-    long opaque;
-}
-internal struct fq
-{
-    long opaque;
-}
-internal struct fr
-{
-    long opaque;
-}
-internal struct fs
-{
-    long opaque;
-}
-internal struct ft
-{
-    long opaque;
-}
-internal struct fu
-{
-    long opaque;
-}
 internal struct gw
-{
-    long opaque;
-}
-internal struct gx
 {
     long opaque;
 }
@@ -477,27 +356,23 @@ internal struct gs
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
     }
 }
-internal struct gu
-{
-    long opaque;
-}
-internal struct gv
-{
-    long opaque;
-}
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct go
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct hd
 {
     long opaque;
 }
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct hg
 {
     long opaque;
@@ -507,59 +382,8 @@ internal struct hl
 {
     long opaque;
 }
-internal struct hv
-{
-    long opaque;
-}
-internal struct ib
-{
-    long opaque;
-}
-internal struct ii
-{
-    long opaque;
-}
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
 internal struct ct
-{
-    long opaque;
-}
-internal struct jc
-{
-    long opaque;
-}
-internal struct jd
-{
-    long opaque;
-}
-internal struct je
-{
-    long opaque;
-}
-internal struct jf
-{
-    long opaque;
-}
-internal struct jg
-{
-    long opaque;
-}
-internal struct jh
-{
-    long opaque;
-}
-internal struct ju
-{
-    long opaque;
-}
-internal struct ka
-{
-    long opaque;
-}
-internal struct kf
-{
-    long opaque;
-}
-internal struct kr
 {
     long opaque;
 }
@@ -569,6 +393,7 @@ internal struct bz
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -580,6 +405,7 @@ internal struct br
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -591,6 +417,7 @@ internal struct bq
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -602,6 +429,7 @@ internal struct bx
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -617,6 +445,7 @@ internal struct bk
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -628,6 +457,7 @@ internal struct bv
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -639,6 +469,7 @@ internal struct bu
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -650,6 +481,7 @@ internal struct bw
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -661,6 +493,7 @@ internal struct bt
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -672,6 +505,7 @@ internal struct bl
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -683,6 +517,7 @@ internal struct bm
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -694,6 +529,7 @@ internal struct bj
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -705,6 +541,7 @@ internal struct bi
     {
         long opaque;
     }
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 8)]
     internal struct Slot
     {
         long opaque;
@@ -819,67 +656,13 @@ internal struct PaddingBlock22
 // VdbInterop
 internal static unsafe partial class VdbInterop
 {
-    internal static uint _clr;
-    internal static hkVdbNetworkConnection* downcast_to_hkVdbNetworkConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
-    internal static hkVdbPlaybackConnection* downcast_to_hkVdbPlaybackConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
-    internal static hkVdbNoOpConnection* downcast_to_hkVdbNoOpConnection(hkVdbConnection* connection) => throw new System.NotImplementedException();
-    internal static hkVdbConnection* get_next(hkVdbNoOpConnection* connection) => throw new System.NotImplementedException();
-    internal static hkVdbObjectHandler* hkVdbClient_getObjectHandler(hkVdbClient* client) => throw new System.NotImplementedException();
-    internal static int hkVdbObjectHandler_getLiveObjectCount(hkVdbObjectHandler* handler) => throw new System.NotImplementedException();
-    internal static int hkVdbObjectHandler_getObjectCount(hkVdbObjectHandler* handler) => throw new System.NotImplementedException();
-    internal static int get_tweaksUseActiveSnapshot(hkVdbObjectHandler* handler) => throw new System.NotImplementedException();
-    internal static ObjectHandlerSignaler* ObjectHandlerSignaler_new(ObjectHandlerSignaler* mem, ObjectHandler owner, hkVdbClient* client) => throw new System.NotImplementedException();
-    internal static hkgCamera* hkgViewport_getRenderCamera(hkgViewport* viewport) => throw new System.NotImplementedException();
-    internal static hkVector4f* hkgCamera_getFrom(hkgCamera* camera) => throw new System.NotImplementedException();
-    internal static hkVector4f* hkgCamera_getTo(hkgCamera* camera) => throw new System.NotImplementedException();
-    internal static hkgDisplayContext* hkgPlugin_getContext(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
-    internal static hkgViewport* hkgContext_getCurrentViewport(hkgDisplayContext* context) => throw new System.NotImplementedException();
 }
 
 // Hkg
 internal static unsafe partial class Hkg
 {
-    internal static VdbSystem* VdbSystem_get() => throw new System.NotImplementedException();
-    internal static void VdbSystem_addReference(VdbSystem* system) => throw new System.NotImplementedException();
-    internal static void VdbSystem_removeReference(VdbSystem* system) => throw new System.NotImplementedException();
-    internal static void VdbSystem_checkThread(VdbSystem* system) => throw new System.NotImplementedException();
-    internal static hkVdbCustomHandler* hkVdbClient_getCustomHandler(hkVdbClient* client) => throw new System.NotImplementedException();
-    internal static CustomHandlerSignaler* CustomHandlerSignaler_construct(CustomHandlerSignaler* mem, CustomHandler owner, hkVdbClient* client) => throw new System.NotImplementedException();
-    internal static void* hkVdbConnection_getRemote(hkVdbConnection* connection) => throw new System.NotImplementedException();
-    internal static hkgVdbWidgetManager* hkgVdbPlugin_getWidgetManager(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
-    internal static hkgVdbRenderManager* hkgVdbPlugin_getRenderManager(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
-    internal static hkgWindow* hkgVdbPlugin_getWindow(hkgVdbPlugin* plugin) => throw new System.NotImplementedException();
-    internal static hkgVdbStatLineGraphWidget* hkgVdbWidgetManager_getStatLineGraphWidget(hkgVdbWidgetManager* manager) => throw new System.NotImplementedException();
-    internal static hkgVdbSelectionWidget* hkgVdbWidgetManager_getSelectionWidget(hkgVdbWidgetManager* manager) => throw new System.NotImplementedException();
-    internal static void hkgVdbStatLineGraphWidget_clearData(hkgVdbStatLineGraphWidget* widget) => throw new System.NotImplementedException();
-    internal static hkgVdbSelectionWidget.SelectionSet* hkgVdbSelectionWidget_getHighlightedObjects(hkgVdbSelectionWidget* widget) => throw new System.NotImplementedException();
-    internal static hkgVdbSelectionWidget.SelectionSet* hkgVdbSelectionWidget_getSelectedObjects(hkgVdbSelectionWidget* widget) => throw new System.NotImplementedException();
-    internal static int SelectionCountRecord_getSize(SelectionCountRecord* record) => throw new System.NotImplementedException();
-    internal static hkgVdbGeometryControl* hkgVdbRenderManager_getGeometryControl(hkgVdbRenderManager* manager) => throw new System.NotImplementedException();
-    internal static hkgVdbRenderObjects* hkgVdbGeometryControl_getRenderObjects(hkgVdbGeometryControl* control) => throw new System.NotImplementedException();
-    internal static int hkgVdbRenderObjects_getCount(hkgVdbRenderObjects* objects) => throw new System.NotImplementedException();
-    internal static void hkgWindowWpf_addTimerTask(hkgWindowWpf* window) => throw new System.NotImplementedException();
-    internal static void hkgWindowWpf_removeTimerTask(hkgWindowWpf* window) => throw new System.NotImplementedException();
-    internal static hkgViewport* hkgViewport_getNthViewport(hkgWindow* window, int n) => throw new System.NotImplementedException();
-    internal static void hkgViewport_setKeyNavigation(hkgViewport* viewport, HKG_KEY_NAVIGATION_DIRECTION direction, sbyte vkey) => throw new System.NotImplementedException();
 }
 
 internal unsafe partial class Module1
 {
-    internal static Havok.Vdb.ConnectionInfo bky(hkVdbConnection* connection) => throw new System.NotImplementedException();
-    internal static void bep(Havok.Vdb.ObjectHandlerSignaler* signaler, hkVdbClient** client) => throw new System.NotImplementedException();
-    internal static void bde(gv* handle) => throw new System.NotImplementedException();
-    internal static void bre(hkgWindow* window) => throw new System.NotImplementedException();
-    internal static void bqw(hkgWindow* window) => throw new System.NotImplementedException();
-    internal static void ayi(hkgWindowWpf* window) => throw new System.NotImplementedException();
-    internal static void ayj(hkgWindowWpf* window, void* unused) => throw new System.NotImplementedException();
-    internal static void aym(hkgWindowWpf* window) => throw new System.NotImplementedException();
-    internal static hkgVdbRenderManager* bto(long plugin) => throw new System.NotImplementedException();
-    internal static hkgVdbGeometryControl* bvp(hkgVdbRenderManager* renderManager) => throw new System.NotImplementedException();
-    internal static hkgVdbWidgetManager* bqf(long plugin) => throw new System.NotImplementedException();
-    internal static hkgVdbSelectionWidget* cah(hkgVdbWidgetManager* widgetManager) => throw new System.NotImplementedException();
-    internal static Havok.Vdb.Rotation bag(hkRotationf* r) => throw new System.NotImplementedException();
-    internal static int cjj(kr* stats) => throw new System.NotImplementedException();
-    internal static hkMemorySystem.MemoryStatistics.Entry* cji(kr* stats, int i) => throw new System.NotImplementedException();
-    internal static void chs(hkVersionReporter.PlatformInfo* info) => throw new System.NotImplementedException();
 }

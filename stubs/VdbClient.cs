@@ -52,20 +52,33 @@ internal sealed unsafe class CmdSignals : NativeObject
 
 internal enum ConnectionKind { Network, File, NoOp }
 
-/// <summary>A connection; a no-op one wraps Next. Received holds what the server sent.</summary>
+/// <summary>
+/// A connection; a no-op one wraps Next. Received holds what the server sent. Remote is the
+/// remote end's address as a zero-terminated UTF-8 string (null without an address).
+/// </summary>
 internal sealed unsafe class VdbConnection : NativeObject
 {
     internal ConnectionKind Kind;
     internal hkVdbConnection* Next;
     internal string Address;
+    internal void* Remote;
     internal readonly Queue<Action<VdbClientState>> Received = new Queue<Action<VdbClientState>>();
 
     internal static hkVdbConnection* Create(ConnectionKind kind, string address, hkVdbConnection* next)
     {
-        return Native.New<hkVdbConnection>(new VdbConnection { Kind = kind, Address = address, Next = next });
+        var remote = NativeString.New(address);
+        return Native.New<hkVdbConnection>(new VdbConnection { Kind = kind, Address = address, Next = next, Remote = *(void**)&remote });
     }
 
     internal static VdbConnection Of(hkVdbConnection* p) { return Native.Get<VdbConnection>(p); }
+
+    /// <summary>p as T when this connection is of that kind, else null.</summary>
+    internal static T* As<T>(hkVdbConnection* p, ConnectionKind kind) where T : unmanaged
+    {
+        return Of(p).Kind == kind ? (T*)p : null;
+    }
+
+    internal override void Destroy() { Native.Free(Remote); }
 }
 
 internal sealed class VdbFrame : NativeObject
@@ -277,6 +290,22 @@ internal static unsafe partial class VdbInterop
     internal static int get_frameState(hkVdbClient* client) { return (int)VdbClientState.Of(client).FrameState; }
 
     internal static hkVdbConnection* get_connection(hkVdbClient* client, hkVdbConnectionUse.Enum use) { return VdbClientState.Of(client).GetConnection(use); }
+
+    internal static int hkVdbClient_step(hkVdbClient* client, float timeout) { return (int)VdbClientState.Of(client).Step(timeout); }
+
+    internal static void hkVdbClient_enableServerDiscovery(hkVdbClient* client, ushort port, float intervalMs)
+    {
+        var state = VdbClientState.Of(client);
+        state.DiscoveryEnabled = true;
+        state.DiscoveryPort = port;
+        state.DiscoveryIntervalMs = intervalMs;
+    }
+
+    internal static hkVdbNetworkConnection* downcast_to_hkVdbNetworkConnection(hkVdbConnection* connection) { return VdbConnection.As<hkVdbNetworkConnection>(connection, ConnectionKind.Network); }
+    internal static hkVdbPlaybackConnection* downcast_to_hkVdbPlaybackConnection(hkVdbConnection* connection) { return VdbConnection.As<hkVdbPlaybackConnection>(connection, ConnectionKind.File); }
+    internal static hkVdbNoOpConnection* downcast_to_hkVdbNoOpConnection(hkVdbConnection* connection) { return VdbConnection.As<hkVdbNoOpConnection>(connection, ConnectionKind.NoOp); }
+
+    internal static hkVdbConnection* get_next(hkVdbNoOpConnection* connection) { return VdbConnection.Of((hkVdbConnection*)connection).Next; }
 }
 
 internal static unsafe partial class Hkg
@@ -284,6 +313,8 @@ internal static unsafe partial class Hkg
     internal static hkVdbConnection* hkVdbClient_getConnection(hkVdbClient* client, hkVdbConnectionUse.Enum use) { return VdbInterop.get_connection(client, use); }
 
     internal static hkVdbTimerTask* hkVdbClient_getTimerTask(hkVdbClient* client) { return VdbClientState.Of(client).TimerTask; }
+
+    internal static void* hkVdbConnection_getRemote(hkVdbConnection* connection) { return VdbConnection.Of(connection).Remote; }
 
     internal static void hkVdbTimerTask_addSignalSet(hkVdbTimerTask* task, hkVdbCmdSignals* signals) { Native.Get<VdbTimerTask>(task).SignalSets.Add((IntPtr)signals); }
 

@@ -169,9 +169,10 @@ namespace Havok.Vdb
             // disposed, so neither handler can call into a disposed surface.
             _DisplayHandler.DisplayOptionsSet.Event -= _RenderSurface.OnDisplayOptionsSet;
             _StatsHandler.TimerNodeChanged -= _RenderSurface.OnTimerNodeChanged;
+            _StatsHandler.TimerNodesCleared -= _RenderSurface.OnTimerNodesCleared;
 
             // The null check here comes after _RenderSurface has already been dereferenced in the
-            // two lines above.
+            // lines above.
             _RenderSurface?.Dispose();
 
             DisposeCore();

@@ -63,9 +63,9 @@ public sealed class PlaybackFrameRates
   /// </summary>
   public const double ThirtyMpf = 30.0;
   /// <summary>
-  /// Unlike the other members, this value is not a round rate; it is kept exactly as written.
+  /// Play back at the pace of 15 Meters-Per-Second (66.666ms per meter).
   /// </summary>
-  public const double FifteenMpf = 1499.8650121489068;
+  public const double FifteenMpf = 15.0;
 }
 
 /// <summary>

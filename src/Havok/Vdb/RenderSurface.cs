@@ -702,10 +702,10 @@ namespace Havok.Vdb
                 hkVdbConnection* connection = Hkg.hkVdbClient_getConnection(m_client, hkVdbConnectionUse.Enum.ALL);
                 if (connection != null)
                 {
-                    // A connection that exists but has no remote end stops the start here, while
-                    // having no connection at all lets it go ahead. m_rendering is still false at
-                    // this point, so a later call can retry.
-                    if (Hkg.hkVdbConnection_getRemote(connection) == null)
+                    // A connection that already has a remote end stops the start here, while no
+                    // connection, or one without a remote end, lets it go ahead. m_rendering is
+                    // still false at this point, so a later call can retry.
+                    if (Hkg.hkVdbConnection_getRemote(connection) != null)
                     {
                         throw new System.InvalidOperationException("Cannot start render loop after connecting the client");
                     }
@@ -978,9 +978,9 @@ namespace Havok.Vdb
         /// The values are stored without any range check, so negative or zero values reach the
         /// reporter unchanged.
         /// </summary>
-        public float StartNotifyDelay { get { return m_startNotifyDelay; } set { m_startNotifyDelay = value; } }
-        public float StartNotifyCooldown { get { return m_startNotifyCooldown; } set { m_startNotifyCooldown = value; } }
-        public float NotifyFrequency { get { return m_notifyFrequency; } set { m_notifyFrequency = value; } }
+        public float StartNotifyDelay { get { return m_startNotifyDelay; } set { m_startNotifyDelay = value; Hkg.hkVdbProgressReporter_setStartNotifyDelay(m_progressReporter, value); } }
+        public float StartNotifyCooldown { get { return m_startNotifyCooldown; } set { m_startNotifyCooldown = value; Hkg.hkVdbProgressReporter_setStartNotifyCooldown(m_progressReporter, value); } }
+        public float NotifyFrequency { get { return m_notifyFrequency; } set { m_notifyFrequency = value; Hkg.hkVdbProgressReporter_setNotifyFrequency(m_progressReporter, value); } }
 
         #region plugin
 

@@ -1,0 +1,42 @@
+using System;
+using System.Runtime.InteropServices;
+using Havok.Vdb;
+
+/// <summary>
+/// A ClientSignaler is 16 bytes: a GCHandle to a WeakReference to its Client (what Module1's
+/// Raise* functions read), then a pointer to a block of its subscription slots, one per signal
+/// of the native client that it forwards to Module1.
+/// </summary>
+internal static unsafe partial class VdbInterop
+{
+    const int ClientSignalerSlots = 5;
+
+    internal static ClientSignaler* ClientSignaler_new(ClientSignaler* mem, Client owner, hkVdbClient* client)
+    {
+        *(long*)mem = (long)GCHandle.ToIntPtr(GCHandle.Alloc(new WeakReference(owner)));
+
+        var slots = (byte*)hkMemory_bufAlloc(8 * ClientSignalerSlots);
+        *(byte**)((byte*)mem + 8) = slots;
+
+        var e = (IntPtr)mem;
+        var state = VdbClientState.Of(client);
+        Native.Connect(slots, state.Connecting, (ConnectionChangingHandler)((c, use, connection, result) => Module1.RaiseConnecting((ClientSignaler*)e, c, use, connection, result)));
+        Native.Connect(slots + 8, state.Connected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseConnected((ClientSignaler*)e, c, use, connection)));
+        Native.Connect(slots + 16, state.Disconnecting, (ConnectionChangingHandler)((c, use, connection, result) => Module1.RaiseDisconnecting((ClientSignaler*)e, c, use, connection, result)));
+        Native.Connect(slots + 24, state.Disconnected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseDisconnected((ClientSignaler*)e, c, use, connection)));
+        Native.Connect(slots + 32, state.FrameCompleted, (FrameCompletedHandler)((context, frame, cmd) => Module1.RaiseFrameCompleted((ClientSignaler*)e, context, frame, cmd)));
+        return mem;
+    }
+
+    /// <summary>Unsubscribes, frees the slot block and the weak handle; mem itself stays allocated.</summary>
+    internal static void ClientSignaler_dispose(ClientSignaler* signaler)
+    {
+        var slots = *(byte**)((byte*)signaler + 8);
+        for (int i = 0; i < ClientSignalerSlots; i++)
+        {
+            Native.ReleaseSlot(slots + 8 * i);
+        }
+        hkMemory_bufFree(slots, 8 * ClientSignalerSlots);
+        Module1.FreeSignalerHandle((ci*)signaler);
+    }
+}

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using Havok.Vdb;
+
+//
+// ObjectHandlerSignaler
+//
+
+namespace Havok.Vdb
+{
+    /// <summary>
+    /// The object handler's native signaler (88 bytes, from hkMemory_bufAlloc). It collects the
+    /// object commands of a frame into one ObjectsChangedEventArgs and hands it to its owner when
+    /// the frame completes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Size = 88)]
+    internal unsafe struct ObjectHandlerSignaler
+    {
+        internal jd m_owner;                // weak reference to the ObjectHandler
+        internal jh m_disposedObjects;      // DisposedObjectRegistry
+        internal jg m_changes;              // ObjectsChangedEventArgs of the frame in progress
+        internal bk.iv m_objectsCmd;
+        internal bv.iy m_connectivityCmd;
+        internal bu.ix m_cacheEntriesDisposed;
+        internal bw.iz m_internalObjectsCmd;
+        internal bt.iw m_internalCacheEntriesDisposed;
+        internal ce.ja m_connected;
+        internal long m_frameCompleted;
+        internal hkVdbObjectHandler* m_objectHandler;
+
+        internal static ObjectHandler GetOwner(ObjectHandlerSignaler* e)
+        {
+            return Module1.GetWeakReferenceTarget((cj*)&e->m_owner).Target as ObjectHandler;
+        }
+
+        internal static void OnObjectsCmdReceived(ObjectHandlerSignaler* e, hkVdbObjectsCmdType type, go* ids, int tag)
+        {
+            var args = Module1.GetObjectsChangedArgs(&e->m_changes);
+            var idList = Module1.ReadUlongList(ids);
+            switch (type)
+            {
+                case hkVdbObjectsCmdType.ADDED:
+                    args._ObjectsChangedEvents.Add(new ObjectsAddedEvent { _Ids = idList, _Objects = ReadOnlyObjects(e, idList), _Tag = tag });
+                    break;
+                case hkVdbObjectsCmdType.UPDATED:
+                    args._ObjectsChangedEvents.Add(new ObjectsUpdatedEvent { _Ids = idList, _Objects = ReadOnlyObjects(e, idList) });
+                    break;
+                case hkVdbObjectsCmdType.REMOVED:
+                    args._ObjectsChangedEvents.Add(new ObjectsRemovedEvent { _Ids = idList });
+                    break;
+            }
+        }
+
+        internal static void OnConnectivityCmdReceived(ObjectHandlerSignaler* e, ulong fromId, go* toIds, int tag)
+        {
+            var args = Module1.GetObjectsChangedArgs(&e->m_changes);
+            args._ObjectsChangedEvents.Add(new ObjectConnectedEvent { _FromId = fromId, _ToIds = Module1.ReadUlongList(toIds), _Tag = tag });
+        }
+
+        internal static void OnObjectCacheEntriesDisposed(ObjectHandlerSignaler* e, go* ids)
+        {
+            var args = Module1.GetObjectsChangedArgs(&e->m_changes);
+            args._ObjectsChangedEvents.Add(new ObjectsDisposedEvent { _Ids = Module1.ReadUlongList(ids) });
+        }
+
+        /// <summary>
+        /// A frame with object commands hands its args to the owner; the next frame collects into
+        /// fresh args. A frame without any raises nothing.
+        /// </summary>
+        internal static void OnFrameCompleted(ObjectHandlerSignaler* e)
+        {
+            var args = Module1.GetObjectsChangedArgs(&e->m_changes);
+            if (args.ObjectsChangedEvents.Count > 0)
+            {
+                Module1.SetObjectsChangedArgs(&e->m_changes, new ObjectsChangedEventArgs());
+                GetOwner(e).OnObjectsChanged(args);
+            }
+        }
+
+        private static IList<VdbReadOnlyObject> ReadOnlyObjects(ObjectHandlerSignaler* e, IList<ulong> ids)
+        {
+            var handler = e->m_objectHandler;
+            return ids.Select(id => (VdbReadOnlyObject)new NativeVdbLiveObject(id, handler)).ToList();
+        }
+    }
+}
+
+internal static unsafe partial class VdbInterop
+{
+    /// <summary>
+    /// Constructs the signaler in mem: the owner and collection handles, then the subscriptions to
+    /// the client's object commands, its Connected signal and its FrameCompleted signal.
+    /// </summary>
+    internal static ObjectHandlerSignaler* ObjectHandlerSignaler_new(ObjectHandlerSignaler* mem, ObjectHandler owner, hkVdbClient* client)
+    {
+        var e = mem;
+        *(long*)&e->m_owner = (long)GCHandle.ToIntPtr(GCHandle.Alloc(new WeakReference(owner)));
+        *(long*)&e->m_disposedObjects = (long)GCHandle.ToIntPtr(GCHandle.Alloc(new DisposedObjectRegistry()));
+        *(long*)&e->m_changes = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
+        Module1.SetObjectsChangedArgs(&e->m_changes, new ObjectsChangedEventArgs());
+        e->m_objectHandler = hkVdbClient_getObjectHandler(client);
+
+        var state = VdbClientState.Of(client);
+        var signals = CmdSignals.Of(state.Signals);
+        ObjectsCmdReceivedHandler onObjects = (type, ids, tag) => ObjectHandlerSignaler.OnObjectsCmdReceived(e, type, ids, tag);
+        ObjectCacheEntriesDisposedHandler onDisposed = ids => ObjectHandlerSignaler.OnObjectCacheEntriesDisposed(e, ids);
+        Native.Connect(&e->m_objectsCmd, signals.ObjectsCmdReceived, onObjects);
+        Native.Connect(&e->m_connectivityCmd, signals.ConnectivityCmdReceived, (ConnectivityCmdReceivedHandler)((fromId, toIds, tag) => ObjectHandlerSignaler.OnConnectivityCmdReceived(e, fromId, toIds, tag)));
+        Native.Connect(&e->m_cacheEntriesDisposed, signals.ObjectCacheEntriesDisposed, onDisposed);
+        Native.Connect(&e->m_internalObjectsCmd, signals.InternalObjectsCmdReceived, onObjects);
+        Native.Connect(&e->m_internalCacheEntriesDisposed, signals.InternalObjectCacheEntriesDisposed, onDisposed);
+        Native.Connect(&e->m_connected, state.Connected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseObjectHandlerReady(e, c, use, connection)));
+        Native.Connect(&e->m_frameCompleted, state.FrameCompleted, (FrameCompletedHandler)((context, frame, cmd) => ObjectHandlerSignaler.OnFrameCompleted(e)));
+        return e;
+    }
+
+    /// <summary>Unsubscribes and frees the handles, in reverse; the caller frees the block.</summary>
+    internal static void ObjectHandlerSignaler_dispose(ObjectHandlerSignaler* e)
+    {
+        Native.ReleaseSlot(&e->m_frameCompleted);
+        Module1.ReleaseCeSlotJa(&e->m_connected);
+        Module1.ReleaseBtSlot(&e->m_internalCacheEntriesDisposed);
+        Module1.ReleaseBwSlot(&e->m_internalObjectsCmd);
+        Module1.ReleaseBuSlot(&e->m_cacheEntriesDisposed);
+        Module1.ReleaseBvSlot(&e->m_connectivityCmd);
+        Module1.ReleaseBkSlot(&e->m_objectsCmd);
+        Module1.ReleaseObjectsChangedRef((jf*)&e->m_changes);
+        Module1.ReleaseDisposedRegistryRef((je*)&e->m_disposedObjects);
+        Module1.FreeJdHandle(&e->m_owner);
+    }
+}
+
+internal unsafe partial class Module1
+{
+    /// <summary>
+    /// A connection became active: tweakability is read again from the client's object handler.
+    /// </summary>
+    internal static void bep(ObjectHandlerSignaler* signaler, hkVdbClient** client)
+    {
+        var objectHandler = VdbInterop.hkVdbClient_getObjectHandler(*client);
+        ObjectHandlerSignaler.GetOwner(signaler).SetCanTweakObjects(VdbInterop.get_tweaksUseActiveSnapshot(objectHandler) != 0);
+    }
+}

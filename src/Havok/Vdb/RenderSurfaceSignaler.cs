@@ -1,0 +1,41 @@
+using System;
+using System.Runtime.InteropServices;
+using Havok.Vdb;
+
+namespace Havok.Vdb
+{
+    /// <summary>
+    /// A RenderSurfaceSignaler holds a GCHandle to its RenderSurface (what Module1's fu functions
+    /// read), then one subscription slot per renderer signal it forwards: the window's timer tick
+    /// (one frame) and its camera input's drag threshold.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct RenderSurfaceSignaler
+    {
+        internal fu surface;
+        internal long frameSlot;
+        internal long dragSlot;
+    }
+}
+
+internal static unsafe partial class Hkg
+{
+    internal static RenderSurfaceSignaler* RenderSurfaceSignaler_construct(RenderSurfaceSignaler* mem, RenderSurface owner, hkgVdbPlugin* plugin)
+    {
+        *(long*)&mem->surface = (long)GCHandle.ToIntPtr(GCHandle.Alloc(owner));
+
+        var e = (IntPtr)mem;
+        var window = RenderWindow.Of(hkgVdbPlugin_getWindow(plugin));
+        Native.Connect(&mem->frameSlot, window.TimerTick, (WindowEventHandler)(w => Module1.GetRenderSurfaceTarget(&((RenderSurfaceSignaler*)e)->surface).OnRenderFrame()));
+        Native.Connect(&mem->dragSlot, window.DragThresholdCrossed, (WindowEventHandler)(w => Module1.GetRenderSurfaceTarget(&((RenderSurfaceSignaler*)e)->surface).OnInputDragThresholdCrossed()));
+        return mem;
+    }
+
+    /// <summary>Unsubscribes and frees the handle; mem itself stays allocated.</summary>
+    internal static void RenderSurfaceSignaler_dispose(RenderSurfaceSignaler* signaler)
+    {
+        Native.ReleaseSlot(&signaler->frameSlot);
+        Native.ReleaseSlot(&signaler->dragSlot);
+        Module1.FreeRenderSurfaceHandle(&signaler->surface);
+    }
+}
