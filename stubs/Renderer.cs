@@ -60,7 +60,7 @@ internal sealed unsafe class VdbSystemState : NativeObject
     internal int References;
 }
 
-/// <summary>hkgCamera: from at byte 16 and to at byte 32, each an hkVector4f.</summary>
+/// <summary>hkgCamera: from at byte 16, to at 32, up at 48 and world up at 64, each an hkVector4f.</summary>
 internal sealed unsafe partial class RenderCamera : NativeObject
 {
     internal const int FromOffset = 16;
@@ -71,6 +71,8 @@ internal sealed unsafe partial class RenderCamera : NativeObject
         var p = Native.New<hkgCamera>(new RenderCamera());
         var from = (float*)((byte*)p + FromOffset);
         from[0] = 10; from[1] = 10; from[2] = 10;
+        ((float*)((byte*)p + UpOffset))[1] = 1;
+        ((float*)((byte*)p + WorldUpOffset))[1] = 1;
         return p;
     }
 }
@@ -232,7 +234,7 @@ internal sealed unsafe class DisplayWorld : NativeObject
 /// hkgVdbSelectionWidget: the highlighted ids at byte 16 and the selected ids at byte 32, each an
 /// array (SelectionSet).
 /// </summary>
-internal sealed unsafe class SelectionWidgetState : NativeObject
+internal sealed unsafe partial class SelectionWidgetState : NativeObject
 {
     internal const int HighlightedOffset = 16;
     internal const int SelectedOffset = 32;
@@ -333,8 +335,8 @@ internal unsafe delegate void FlushDisplayHandler(hkVdbCmdSignalContext* context
 
 /// <summary>
 /// hkgVdbPlugin: owns its window (the reference it was created with), display context, display
-/// world, widget manager and render manager. The command signal sets it listens to feed the
-/// geometry control.
+/// world, widget manager, render manager and camera control. The command signal sets it listens
+/// to feed the geometry control and the cameras.
 /// </summary>
 internal sealed unsafe class VdbPlugin : NativeObject
 {
@@ -343,6 +345,7 @@ internal sealed unsafe class VdbPlugin : NativeObject
     internal readonly hkgDisplayWorld* DisplayWorld = Native.New<hkgDisplayWorld>(new DisplayWorld());
     internal readonly hkgVdbWidgetManager* WidgetManager = Native.New<hkgVdbWidgetManager>(new WidgetManager());
     internal readonly hkgVdbRenderManager* RenderManager = Native.New<hkgVdbRenderManager>(new RenderManager());
+    internal readonly hkgVdbCameraControl* CameraControl = Native.New<hkgVdbCameraControl>(new CameraControlState());
     readonly List<Subscription> m_subscriptions = new List<Subscription>();
 
     internal static hkgVdbPlugin* Create(hkgWindow* window)
@@ -365,6 +368,7 @@ internal sealed unsafe class VdbPlugin : NativeObject
         }));
         Subscribe(set.DisplayCmdReceived, (DisplayCmdReceivedHandler)((context, id) => Geometry.Display(id)));
         Subscribe(set.FlushDisplay, (FlushDisplayHandler)(context => Geometry.Flush()));
+        Subscribe(set.CameraCmdReceived, (CameraCmdReceivedHandler)((context, name, from, to) => Native.Get<CameraControlState>(CameraControl).OnCameraCmd(name, from, to)));
     }
 
     void Subscribe(Signal signal, Delegate handler)
@@ -376,6 +380,7 @@ internal sealed unsafe class VdbPlugin : NativeObject
     internal override void Destroy()
     {
         foreach (var s in m_subscriptions) s.Signal.Remove(s.Handler);
+        Native.RemoveReference(CameraControl);
         Native.RemoveReference(RenderManager);
         Native.RemoveReference(WidgetManager);
         Native.RemoveReference(DisplayWorld);
@@ -428,7 +433,7 @@ internal static unsafe partial class Hkg
     internal static hkgVdbWidgetManager* hkgVdbPlugin_getWidgetManager(hkgVdbPlugin* plugin) { return VdbPlugin.Of(plugin).WidgetManager; }
     internal static hkgVdbRenderManager* hkgVdbPlugin_getRenderManager(hkgVdbPlugin* plugin) { return VdbPlugin.Of(plugin).RenderManager; }
 
-    /// <summary>The plugin hears the geometry and display commands raised on signals.</summary>
+    /// <summary>The plugin hears the geometry, display and camera commands raised on signals.</summary>
     internal static void hkgVdbPlugin_listen(hkgVdbPlugin* plugin, hkVdbCmdSignals* signals) { VdbPlugin.Of(plugin).Listen(signals); }
 
     /// <summary>Draws one frame: the stand-in draws nothing.</summary>

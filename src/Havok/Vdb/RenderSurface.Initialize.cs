@@ -89,6 +89,12 @@ namespace Havok.Vdb
             RenderSurfaceSignaler* signaler = (RenderSurfaceSignaler*)Hkg.vdbAlloc(sizeof(RenderSurfaceSignaler));
             m_signaler = Hkg.RenderSurfaceSignaler_construct(signaler, this, m_plugin);
 
+            hkgVdbCameraControl* cameraControl = Hkg.hkgVdbPlugin_getCameraControl(m_plugin);
+            for (int i = 0; i < Hkg.hkgVdbCameraControl_getNumControllers(cameraControl); i++)
+            {
+                m_cameraControllers.Add(new CameraControllerImpl(Hkg.hkgVdbCameraControl_getController(cameraControl, i)));
+            }
+
             m_renderCameraName = DefaultCameraName;
             m_renderCameraProperties = new CameraProperties(this, m_renderCameraName);
             m_cameraNameToCameraProperties[m_renderCameraName] = m_renderCameraProperties;
@@ -187,6 +193,7 @@ namespace Havok.Vdb
             }
 
             m_widgets.Clear();
+            m_cameraControllers.Clear();
 
             if (m_detachFromHost != null)
             {

@@ -7,7 +7,8 @@ namespace Havok.Vdb
     /// <summary>
     /// A RenderSurfaceSignaler holds a GCHandle to its RenderSurface (what Module1's fu functions
     /// read), then one subscription slot per renderer signal it forwards: the window's timer tick
-    /// (one frame) and its camera input's drag threshold.
+    /// (one frame), its camera input's drag threshold, the selection widget's changes and the
+    /// cameras the camera control adds.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     internal struct RenderSurfaceSignaler
@@ -15,6 +16,8 @@ namespace Havok.Vdb
         internal fu surface;
         internal long frameSlot;
         internal long dragSlot;
+        internal long selectionSlot;
+        internal long cameraSlot;
     }
 }
 
@@ -28,6 +31,10 @@ internal static unsafe partial class Hkg
         var window = RenderWindow.Of(hkgVdbPlugin_getWindow(plugin));
         Native.Connect(&mem->frameSlot, window.TimerTick, (WindowEventHandler)(w => Module1.GetRenderSurfaceTarget(&((RenderSurfaceSignaler*)e)->surface).OnRenderFrame()));
         Native.Connect(&mem->dragSlot, window.DragThresholdCrossed, (WindowEventHandler)(w => Module1.GetRenderSurfaceTarget(&((RenderSurfaceSignaler*)e)->surface).OnInputDragThresholdCrossed()));
+        var selectionWidget = Native.Get<SelectionWidgetState>(hkgVdbWidgetManager_getSelectionWidget(hkgVdbPlugin_getWidgetManager(plugin)));
+        Native.Connect(&mem->selectionSlot, selectionWidget.SelectionChanged, (SelectionChangedHandler)((widget, info) => RenderSurfaceSignaler_onSelectionChanged((RenderSurfaceSignaler*)e, widget, info)));
+        var cameraControl = Native.Get<CameraControlState>(hkgVdbPlugin_getCameraControl(plugin));
+        Native.Connect(&mem->cameraSlot, cameraControl.CameraAdded, (CameraAddedHandler)(info => Module1.GetRenderSurfaceTarget(&((RenderSurfaceSignaler*)e)->surface).OnCameraAdded(Marshal.PtrToStringUTF8((IntPtr)hkgVdbCameraInfo_getName(info)))));
         return mem;
     }
 
@@ -36,6 +43,8 @@ internal static unsafe partial class Hkg
     {
         Native.ReleaseSlot(&signaler->frameSlot);
         Native.ReleaseSlot(&signaler->dragSlot);
+        Native.ReleaseSlot(&signaler->selectionSlot);
+        Native.ReleaseSlot(&signaler->cameraSlot);
         Module1.FreeRenderSurfaceHandle(&signaler->surface);
     }
 }
