@@ -452,3 +452,17 @@ public enum LogSource : int {
 } // enum LogSource
 } // namespace Vdb
 } // namespace Havok
+
+namespace Havok {
+namespace Vdb {
+public sealed class CameraEventArgs {
+}
+} // namespace Vdb
+} // namespace Havok
+
+namespace Havok {
+namespace Vdb {
+public enum ObjectFlags : uint {
+} // enum ObjectFlags
+} // namespace Vdb
+} // namespace Havok

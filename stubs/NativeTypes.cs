@@ -1,11 +1,7 @@
 // Stands in for the native engine SDK, which is not available here; this is not its code.
-// Skeleton: members that still throw belong to a later issue.
-using System;
-using System.Collections.Generic;
-using Havok.Vdb;
-using Color = System.Windows.Media.Color;
+// The engine's native types that the project holds only by pointer, and their layouts.
 
-// Native structs: global namespace (hk*, hkg*, HKG_*)
+// Viewer client, memory and command types
 internal struct hkVdbClient
 {
     long opaque;
@@ -225,7 +221,7 @@ namespace hkUtf8
     }
 }
 
-// Native structs: Module1 opaque helpers (global namespace)
+// Helper types that Module1 casts to: arrays, subscription slots, signal blocks
 internal struct cv
 {
     long opaque;
@@ -579,18 +575,4 @@ internal struct PaddingBlock21
 internal struct PaddingBlock22
 {
     long opaque;
-}
-
-// VdbInterop
-internal static unsafe partial class VdbInterop
-{
-}
-
-// Hkg
-internal static unsafe partial class Hkg
-{
-}
-
-internal unsafe partial class Module1
-{
 }
