@@ -32,7 +32,8 @@ static unsafe class Program
         feed.UpdateObjects(new ulong[] { 11 });
         feed.EndFrame(16, 17);
 
+        // No Detach here: a disconnect clears the stats handler's timers, which the render surface
+        // refuses before it is initialized; Dispose tears the connection down with the client.
         Console.WriteLine($"Process: {client.Process()}, source {client.ConnectedSource}");
-        feed.Detach();
     }
 }

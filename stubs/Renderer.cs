@@ -179,7 +179,7 @@ internal sealed unsafe class RenderWindow : NativeObject
         }
     }
 
-    /// <summary>Stops the timer, drops the signals' subscribers and the viewports; runs once.</summary>
+    /// <summary>Stops the timer, drops the signals' subscribers and the viewports; safe to run again.</summary>
     internal void Shutdown()
     {
         StopTimer();

@@ -92,6 +92,7 @@ internal enum HKG_KEYBOARD_VKEY : int
     SCROLL = 0x91,
 }
 
+[StructLayout(LayoutKind.Sequential, Size = 16)]
 internal struct hkgVdbCameraController
 {
     long opaque;

@@ -27,8 +27,8 @@ namespace Havok.Vdb
                 throw new System.InvalidOperationException("Render surface is already initialized");
             }
 
-            // The WPF window keeps the panel, the panel's HwndSource (both also weakly) and the
-            // D3DImage it presents in its slots.
+            // The WPF window keeps in its slots the panel (strongly and weakly), the panel's
+            // HwndSource (weakly) and the D3DImage it presents.
             hkgWindowWpf* window = Hkg.hkgWindowWpf_create();
             var d3dImage = new D3DImage();
             Module1.SetPanelTarget(Module1.AllocPanelHandle(Hkg.hkgWindowWpf_getPanelRef(window)), host);
@@ -194,6 +194,7 @@ namespace Havok.Vdb
 
             m_widgets.Clear();
             m_cameraControllers.Clear();
+            m_renderCameraController = null;
 
             if (m_detachFromHost != null)
             {

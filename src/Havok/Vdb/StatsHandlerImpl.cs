@@ -133,6 +133,10 @@ internal sealed unsafe class TimerNode : ITimerNode
   /// Packed ARGB.
   /// </summary>
   uint m_color;
+  /// <summary>
+  /// Set once the user picks a colour; only then does it outlast the server's next tree.
+  /// </summary>
+  bool m_colorSet;
   readonly List<ITimerNode> m_children = new List<ITimerNode>();
 
   internal TimerNode(StatsHandler owner, TimerNode parent, string name)
@@ -172,7 +176,7 @@ internal sealed unsafe class TimerNode : ITimerNode
   }
 
   /// <summary>
-  /// Takes over Enabled and Color from previous, and below it from the children with the same
+  /// Takes over Enabled and a colour the user set from previous, and below it from the children with the same
   /// names, when previous has this node's path; raises nothing.
   /// </summary>
   internal void KeepSettings(TimerNode previous)
@@ -182,7 +186,11 @@ internal sealed unsafe class TimerNode : ITimerNode
       return;
     }
     m_enabled = previous.m_enabled;
-    m_color = previous.m_color;
+    if (previous.m_colorSet)
+    {
+      m_color = previous.m_color;
+      m_colorSet = true;
+    }
     foreach (TimerNode child in m_children)
     {
       child.KeepSettings(previous.ChildNamed(child.m_name));
@@ -237,6 +245,7 @@ internal sealed unsafe class TimerNode : ITimerNode
       if (color != m_color)
       {
         m_color = color;
+        m_colorSet = true;
         m_owner.OnTimerNodeChanged(this);
       }
     }
