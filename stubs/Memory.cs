@@ -100,11 +100,10 @@ internal sealed unsafe class MemorySystem : NativeObject
     [ThreadStatic] internal static IntPtr t_router;
 }
 
-/// <summary>The monitor stream; AutoPause counts the pauses taken on it.</summary>
+/// <summary>The monitor stream; nothing is recorded here, so a pause has nothing to stop.</summary>
 internal sealed class MonitorStream : NativeObject
 {
     internal static readonly unsafe hkMonitorStream* Instance = Native.New<hkMonitorStream>(new MonitorStream());
-    internal int Pauses;
 }
 
 internal static unsafe partial class VdbInterop
@@ -162,7 +161,7 @@ namespace Havok.Vdb
         internal static void hkReferencedObject_removeReference(hkReferencedObject* obj) { VdbInterop.hkReferencedObject_removeReference(obj); }
 
         internal static hkMonitorStream* hkMonitorStream_getInstance() { return MonitorStream.Instance; }
-        internal static void hkMonitorStream_AutoPause_AutoPause(hkMonitorStream* stream) { Native.Get<MonitorStream>(stream).Pauses++; }
+        internal static void hkMonitorStream_AutoPause_AutoPause(hkMonitorStream* stream) { }
     }
 }
 

@@ -47,9 +47,14 @@ internal static unsafe class Native
         return NativeMemory.AllocZeroed((nuint)size);
     }
 
+    /// <summary>How many blocks this thread has freed, so that a caller can see a free happen.</summary>
+    [ThreadStatic] internal static long FreeCount;
+
     internal static void Free(void* p)
     {
-        if (p != null) NativeMemory.Free(p);
+        if (p == null) return;
+        NativeMemory.Free(p);
+        FreeCount++;
     }
 
     /// <summary>A zeroed block of T's size whose first 8 bytes hold a handle to state.</summary>

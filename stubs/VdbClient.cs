@@ -60,14 +60,13 @@ internal sealed unsafe class VdbConnection : NativeObject
 {
     internal ConnectionKind Kind;
     internal hkVdbConnection* Next;
-    internal string Address;
     internal void* Remote;
     internal readonly Queue<Action<VdbClientState>> Received = new Queue<Action<VdbClientState>>();
 
     internal static hkVdbConnection* Create(ConnectionKind kind, string address, hkVdbConnection* next)
     {
         var remote = NativeString.New(address);
-        return Native.New<hkVdbConnection>(new VdbConnection { Kind = kind, Address = address, Next = next, Remote = *(void**)&remote });
+        return Native.New<hkVdbConnection>(new VdbConnection { Kind = kind, Next = next, Remote = *(void**)&remote });
     }
 
     internal static VdbConnection Of(hkVdbConnection* p) { return Native.Get<VdbConnection>(p); }
@@ -289,7 +288,7 @@ internal static unsafe partial class VdbInterop
 
     internal static int get_frameState(hkVdbClient* client) { return (int)VdbClientState.Of(client).FrameState; }
 
-    internal static hkVdbConnection* get_connection(hkVdbClient* client, hkVdbConnectionUse.Enum use) { return VdbClientState.Of(client).GetConnection(use); }
+    internal static hkVdbConnection* get_connection(hkVdbClient* client, hkVdbConnectionUse.Enum use) { return Hkg.hkVdbClient_getConnection(client, use); }
 
     internal static int hkVdbClient_step(hkVdbClient* client, float timeout) { return (int)VdbClientState.Of(client).Step(timeout); }
 
@@ -310,7 +309,7 @@ internal static unsafe partial class VdbInterop
 
 internal static unsafe partial class Hkg
 {
-    internal static hkVdbConnection* hkVdbClient_getConnection(hkVdbClient* client, hkVdbConnectionUse.Enum use) { return VdbInterop.get_connection(client, use); }
+    internal static hkVdbConnection* hkVdbClient_getConnection(hkVdbClient* client, hkVdbConnectionUse.Enum use) { return VdbClientState.Of(client).GetConnection(use); }
 
     internal static hkVdbTimerTask* hkVdbClient_getTimerTask(hkVdbClient* client) { return VdbClientState.Of(client).TimerTask; }
 

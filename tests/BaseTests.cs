@@ -83,9 +83,13 @@ namespace Havok.Vdb.Tests
         {
             var block = (hl*)Native.Alloc(16);
             ((NativeArray*)block)->Data = Native.Alloc(8);
+            long frees = Native.FreeCount;
             Assert.True(Module1.DestroyHlBlock(block, 4) == block);
             Assert.True(((NativeArray*)block)->Data == null);
-            Assert.True(Module1.DestroyHlBlock(block, 1 | 4) == block);
+            Assert.Equal(frees + 1, Native.FreeCount);
+            Module1.DestroyHlBlock(block, 1 | 4);
+            Module1.DestroyHlBlock((hl*)Native.Alloc(16), 1);
+            Assert.Equal(frees + 3, Native.FreeCount);
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Havok.Vdb.Tests
         [Fact]
         public void ActiveConnectionRereadsTweakabilityAndRaisesOnlyOnChange()
         {
-            var handler = Start(out var feed, out _, attach: false);
+            var handler = Start(out var feed, out var client, attach: false);
             var raised = new List<bool>();
             handler.CanTweakObjectsChanged.Event += (s, v) => raised.Add(v);
             Assert.False(handler.CanTweakObjects);
@@ -84,6 +84,7 @@ namespace Havok.Vdb.Tests
             feed.Detach();
             feed.Attach(ConnectionKind.File, "capture.hkm");
             Assert.Equal(new[] { true }, raised);
+            Assert.True(new ObjectHandler(client).CanTweakObjects);
         }
 
         [Fact]

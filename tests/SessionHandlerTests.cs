@@ -49,7 +49,7 @@ namespace Havok.Vdb.Tests
             Step();
             Assert.Same(setup.SetupInfo, got[0]);
             Assert.Equal(("ps5", 8, false), (got[0].ServerInfo.Platform, got[0].ServerInfo.PointerSize, got[0].ServerInfo.IsLittleEndian));
-            Assert.Equal(IntPtr.Size, got[0].ClientInfo.PointerSize);
+            Assert.Equal(BitConverter.IsLittleEndian, got[0].ClientInfo.IsLittleEndian);
             Assert.Equal(Capabilities.Unknown, got[0].Capabilities);
 
             var caps = Capabilities.SaveCommandInputBuffer | Capabilities.QuickStartRecording;

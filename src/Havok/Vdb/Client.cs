@@ -27,7 +27,7 @@ namespace Havok.Vdb
                 throw;
             }
 
-            // The object handler comes first: the process and setup handlers hear it.
+            // The object handler comes first: the process handler hears it, the setup handler keeps it.
             _ObjectHandler = new ObjectHandler(m_client);
             _CustomHandler = new CustomHandler(m_client);
             _FileHandler = new FileHandler(m_client);
