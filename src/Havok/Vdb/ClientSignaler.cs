@@ -13,7 +13,7 @@ internal static unsafe partial class VdbInterop
 
     internal static ClientSignaler* ClientSignaler_new(ClientSignaler* mem, Client owner, hkVdbClient* client)
     {
-        *(long*)mem = (long)GCHandle.ToIntPtr(GCHandle.Alloc(new WeakReference(owner)));
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), new WeakReference(owner));
 
         var slots = (byte*)hkMemory_bufAlloc(8 * ClientSignalerSlots);
         *(byte**)((byte*)mem + 8) = slots;

@@ -45,7 +45,7 @@ internal static unsafe partial class NativeMethods
 {
     internal static FileHandlerSignaler* FileHandlerSignaler_Construct(FileHandlerSignaler* mem, FileHandler owner, hkVdbClient* client)
     {
-      *(long*)mem = (long)GCHandle.ToIntPtr(GCHandle.Alloc(owner));
+      Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), owner);
       var e = (IntPtr)mem;
       var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
       Native.Connect((byte*)mem + 8, signals.FileReceived, (FileReceivedSignalHandler)((tag, typeName, extensions, data, size) =>
@@ -83,7 +83,7 @@ internal static unsafe partial class NativeMethods
     /// </summary>
     internal static T SignalerOwner<T>(void* signaler) where T : class
     {
-      return (T)GCHandle.FromIntPtr(new IntPtr(*(long*)signaler)).Target;
+      return (T)Module1.GetObjectTarget((fs*)signaler);
     }
 
     /// <summary>

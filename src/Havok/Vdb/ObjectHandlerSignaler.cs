@@ -96,9 +96,9 @@ internal static unsafe partial class VdbInterop
     internal static ObjectHandlerSignaler* ObjectHandlerSignaler_new(ObjectHandlerSignaler* mem, ObjectHandler owner, hkVdbClient* client)
     {
         var e = mem;
-        *(long*)&e->m_owner = (long)GCHandle.ToIntPtr(GCHandle.Alloc(new WeakReference(owner)));
-        *(long*)&e->m_disposedObjects = (long)GCHandle.ToIntPtr(GCHandle.Alloc(new DisposedObjectRegistry()));
-        *(long*)&e->m_changes = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&e->m_owner), new WeakReference(owner));
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&e->m_disposedObjects), new DisposedObjectRegistry());
+        Module1.AllocObjectHandle((fs*)&e->m_changes);
         Module1.SetObjectsChangedArgs(&e->m_changes, new ObjectsChangedEventArgs());
         e->m_objectHandler = hkVdbClient_getObjectHandler(client);
 

@@ -97,7 +97,7 @@ internal static unsafe partial class NativeMethods
 {
   internal static PlaybackHandlerSignaler* PlaybackHandlerSignaler_Construct(PlaybackHandlerSignaler* mem, PlaybackHandler owner, hkVdbClient* client)
   {
-    mem->m_owner = (long)GCHandle.ToIntPtr(GCHandle.Alloc(owner));
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&mem->m_owner), owner);
     var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect(&mem->m_playbackInfoUpdated, signals.PlaybackInfoUpdated, (PlaybackInfoUpdatedSignalHandler)((previous, target, frameEnded) =>

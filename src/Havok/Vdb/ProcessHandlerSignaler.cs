@@ -110,7 +110,7 @@ internal static unsafe partial class NativeMethods
 {
   internal static ProcessHandlerSignaler* ProcessHandlerSignaler_Construct(ProcessHandlerSignaler* mem, ProcessHandler owner, hkVdbClient* client)
   {
-    mem->m_owner = (long)GCHandle.ToIntPtr(GCHandle.Alloc(owner));
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&mem->m_owner), owner);
     mem->m_processHandler = hkVdbClient_getProcessHandler(client);
     var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);

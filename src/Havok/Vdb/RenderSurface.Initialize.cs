@@ -110,7 +110,7 @@ namespace Havok.Vdb
 
         static void AllocWeakReference(cj* slot, object target)
         {
-            *(long*)slot = (long)GCHandle.ToIntPtr(GCHandle.Alloc(new WeakReference(target)));
+            Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)slot), new WeakReference(target));
         }
 
         /// <summary>

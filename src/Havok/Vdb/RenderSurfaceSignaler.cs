@@ -25,7 +25,7 @@ internal static unsafe partial class Hkg
 {
     internal static RenderSurfaceSignaler* RenderSurfaceSignaler_construct(RenderSurfaceSignaler* mem, RenderSurface owner, hkgVdbPlugin* plugin)
     {
-        *(long*)&mem->surface = (long)GCHandle.ToIntPtr(GCHandle.Alloc(owner));
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&mem->surface), owner);
 
         var e = (IntPtr)mem;
         var window = RenderWindow.Of(hkgVdbPlugin_getWindow(plugin));

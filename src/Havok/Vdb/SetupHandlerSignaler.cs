@@ -81,7 +81,7 @@ internal static unsafe partial class NativeMethods
 {
   internal static SetupHandlerSignaler* SetupHandlerSignaler_Construct(SetupHandlerSignaler* mem, SetupHandler owner, hkVdbClient* client)
   {
-    mem->m_owner = (long)GCHandle.ToIntPtr(GCHandle.Alloc(owner));
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&mem->m_owner), owner);
     var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect(&mem->m_setupInfoUpdated, signals.SetupInfoUpdated, (SetupInfoUpdatedSignalHandler)((clientInfo, serverInfo, capabilities) =>

@@ -331,7 +331,7 @@ internal static unsafe partial class NativeMethods
 {
   internal static StatsHandlerSignaler* StatsHandlerSignaler_Construct(StatsHandlerSignaler* mem, StatsHandler owner, hkVdbClient* client)
   {
-    *(long*)mem = (long)GCHandle.ToIntPtr(GCHandle.Alloc(owner));
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), owner);
     var state = VdbClientState.Of(client);
     var signals = CmdSignals.Of(state.Signals);
     var slots = (byte*)mem;
