@@ -100,10 +100,12 @@ internal sealed unsafe class MemorySystem : NativeObject
     [ThreadStatic] internal static IntPtr t_router;
 }
 
-/// <summary>The monitor stream; nothing is recorded here, so a pause has nothing to stop.</summary>
+/// <summary>The monitor stream; nothing is recorded here, so a pause only counts its open scopes.</summary>
 internal sealed class MonitorStream : NativeObject
 {
     internal static readonly unsafe hkMonitorStream* Instance = Native.New<hkMonitorStream>(new MonitorStream());
+
+    internal int Pauses;
 }
 
 internal static unsafe partial class VdbInterop
@@ -161,7 +163,8 @@ namespace Havok.Vdb
         internal static void hkReferencedObject_removeReference(hkReferencedObject* obj) { VdbInterop.hkReferencedObject_removeReference(obj); }
 
         internal static hkMonitorStream* hkMonitorStream_getInstance() { return MonitorStream.Instance; }
-        internal static void hkMonitorStream_AutoPause_AutoPause(hkMonitorStream* stream) { }
+        internal static void hkMonitorStream_AutoPause_AutoPause(hkMonitorStream* stream) { Native.Get<MonitorStream>(stream).Pauses++; }
+        internal static void hkMonitorStream_AutoPause_destruct(hkMonitorStream* stream) { Native.Get<MonitorStream>(stream).Pauses--; }
     }
 }
 

@@ -22,6 +22,7 @@ namespace Havok.Vdb.Tests
         public void ReceivedFileRaisesFileCmdReceivedUntilDisposed()
         {
             var files = new FileHandler(m_client);
+            Assert.Equal(0, Native.Get<MonitorStream>(MonitorStream.Instance).Pauses);
             var feed = Attach();
             var got = new List<FileCmdReceivedArgs>();
             files.FileCmdReceived.Event += (s, e) => got.Add(e);
@@ -110,6 +111,7 @@ namespace Havok.Vdb.Tests
         public void PlaybackReportsInfoChangesFrameMovesAndSaves()
         {
             var playback = new PlaybackHandler(m_client);
+            Assert.Equal(0, Native.Get<MonitorStream>(MonitorStream.Instance).Pauses);
             var feed = Attach();
             var infos = new List<PlaybackInfoUpdatedArgs>();
             PlaybackSaveArgs save = null;

@@ -96,6 +96,8 @@ public sealed partial class FileHandler : IDisposable
       // Takes a reference on the native file handler, which this object now shares with the
       // client.
       hkReferencedObject_addReference((hkReferencedObject*)m_fileHandler);
+
+      hkMonitorStream_AutoPause_destruct(hkMonitorStream_getInstance());
     }
 
     private void Destroy()

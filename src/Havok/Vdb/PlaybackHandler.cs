@@ -273,6 +273,9 @@ public sealed partial class PlaybackHandler : IDisposable
     // to both.
     hkReferencedObject_addReference((hkReferencedObject*)m_client);
     hkReferencedObject_addReference((hkReferencedObject*)m_playbackHandler);
+
+    // The monitor stream was paused only while this constructor ran.
+    hkMonitorStream_AutoPause_destruct(hkMonitorStream_getInstance());
   }
 
   private void Destroy()
