@@ -5,7 +5,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// An hkRotationf is three hkVector4f columns; each becomes one column of the Rotation.
     /// </summary>
-    internal static unsafe Rotation bag(hkRotationf* r)
+    internal static unsafe Rotation ReadRotation(hkRotationf* r)
     {
         unsafe
         {

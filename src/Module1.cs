@@ -21,7 +21,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            bol((cv*)e);
+            hkUtf8_Utf8FromWide_destruct((Utf8FromWideStorage*)e);
         }
 
     }
@@ -36,15 +36,15 @@ internal unsafe partial class Module1
         {
             // The client is held through a weak reference, so its target can already be collected;
             // the result is dereferenced here with no null check.
-            if ((GetWeakReferenceTarget((cj*)e).Target as Client).FrameCompleted.HasListeners)
+            if ((GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client).FrameCompleted.HasListeners)
             {
                 var cmdArgs = new FrameCompletedEventArgs();
-                cmdArgs._FrameNumber = bnr(f);
-                cmdArgs._StartTime = bns(f);
-                cmdArgs._Duration = bnt(f);
+                cmdArgs._FrameNumber = hkVdbFrame_getFrameNumber(f);
+                cmdArgs._StartTime = hkVdbFrame_getStartTime(f);
+                cmdArgs._Duration = hkVdbFrame_getDuration(f);
                 // The weak target is read a second time rather than reused, so it can differ from
                 // the instance tested above if a collection runs in between.
-                var target = GetWeakReferenceTarget((cj*)e).Target as Client;
+                var target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
                 target.FrameCompleted.raise_Event(target, cmdArgs);
             }
         }
@@ -61,8 +61,8 @@ internal unsafe partial class Module1
                 Client target;
                 // ConnectionInfo is built before the target is looked up, so the event args exist
                 // even if the weak target turns out to be gone.
-                ConnectionInfo cmdArgs = bky(connection);
-                target = GetWeakReferenceTarget((cj*)e).Target as Client;
+                ConnectionInfo cmdArgs = CreateConnectionInfo(connection);
+                target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
                 target.Connecting.raise_Event(target, cmdArgs);
             }
         }
@@ -75,8 +75,8 @@ internal unsafe partial class Module1
             if (use == hkVdbConnectionUse.Enum.ACTIVE)
             {
                 Client target;
-                ConnectionInfo cmdArgs = bky(connection);
-                target = GetWeakReferenceTarget((cj*)e).Target as Client;
+                ConnectionInfo cmdArgs = CreateConnectionInfo(connection);
+                target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
                 target.Connected.raise_Event(target, cmdArgs);
             }
         }
@@ -89,8 +89,8 @@ internal unsafe partial class Module1
             if (use == hkVdbConnectionUse.Enum.ACTIVE)
             {
                 Client target;
-                ConnectionInfo cmdArgs = bky(connection);
-                target = GetWeakReferenceTarget((cj*)e).Target as Client;
+                ConnectionInfo cmdArgs = CreateConnectionInfo(connection);
+                target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
                 target.Disconnecting.raise_Event(target, cmdArgs);
             }
         }
@@ -103,18 +103,18 @@ internal unsafe partial class Module1
             if (use == hkVdbConnectionUse.Enum.ACTIVE)
             {
                 Client target;
-                ConnectionInfo cmdArgs = bky(connection);
-                target = GetWeakReferenceTarget((cj*)e).Target as Client;
+                ConnectionInfo cmdArgs = CreateConnectionInfo(connection);
+                target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
                 target.Disconnected.raise_Event(target, cmdArgs);
             }
         }
     }
 
-    internal static unsafe void FreeSignalerHandle(ci* e)
+    internal static unsafe void FreeSignalerHandle(WeakClientSlot* e)
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
@@ -124,7 +124,7 @@ internal unsafe partial class Module1
     /// </summary>
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeGCHandle(cj* e)
+    internal static unsafe void FreeGCHandle(GCHandleSlot* e)
     {
         unsafe
         {
@@ -142,7 +142,7 @@ internal unsafe partial class Module1
     /// InvalidCastException.
     /// </summary>
     [System.Security.SecuritySafeCritical]
-    internal static unsafe WeakReference GetWeakReferenceTarget(cj* e)
+    internal static unsafe WeakReference GetWeakReferenceTarget(GCHandleSlot* e)
     {
         unsafe
         {
@@ -161,14 +161,14 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            ats(e);
+            hkVdbCmdBlock_destruct(e);
             // With bit 1 clear only the destructor runs and the storage stays with the caller, for
             // example for stack or embedded objects.
             if ((A_0 & 1u) != 0)
             {
                 if ((A_0 & 4u) == 0)
                 {
-                    bnq((void*)e, 40);
+                    hkVdbCmdBlock_free((void*)e, 40);
                 }
                 else
                 {
@@ -237,7 +237,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            bre((hkgWindow*)e);
+            hkgWindow_removeReference((hkgWindow*)e);
         }
     }
 
@@ -260,71 +260,71 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            ayj((hkgWindowWpf*)userContext, null);
+            hkgWindowWpf_onResized((hkgWindowWpf*)userContext, null);
         }
     }
 
-    internal static unsafe void ReleaseRenderSurfaceHandle(fh* e)
+    internal static unsafe void ReleaseRenderSurfaceHandle(RenderSurfaceSlotHolder* e)
     {
         unsafe
         {
-            FreeRenderSurfaceHandle((fu*)e);
+            FreeRenderSurfaceHandle((RenderSurfaceSlot*)e);
         }
     }
 
-    internal static unsafe void ReleaseActionHandle(fi* e)
+    internal static unsafe void ReleaseActionHandle(ActionSlotHolder* e)
     {
         unsafe
         {
-            FreeActionHandle((ft*)e);
+            FreeActionHandle((ActionSlot*)e);
         }
     }
 
-    internal static unsafe void ReleaseObjectHandle(fj* e)
+    internal static unsafe void ReleaseObjectHandle(ObjectSlotHolder* e)
     {
         unsafe
         {
-            FreeObjectHandle((fs*)e);
+            FreeObjectHandle((ObjectSlot*)e);
         }
     }
 
-    internal static unsafe void ReleasePanelHandle(fk* e)
+    internal static unsafe void ReleasePanelHandle(PanelSlotHolder* e)
     {
         unsafe
         {
-            FreePanelHandle((fr*)e);
+            FreePanelHandle((PanelSlot*)e);
         }
     }
 
-    internal static unsafe void ReleaseD3DImageHandle(fl* e)
+    internal static unsafe void ReleaseD3DImageHandle(D3DImageSlotHolder* e)
     {
         unsafe
         {
-            FreeD3DImageHandle((fq*)e);
+            FreeD3DImageHandle((D3DImageSlot*)e);
         }
     }
 
-    internal static unsafe void ReleaseValueTypeHandle(fm* e)
+    internal static unsafe void ReleaseValueTypeHandle(ValueTypeSlotHolder* e)
     {
         unsafe
         {
-            FreeValueTypeHandle((fp*)e);
+            FreeValueTypeHandle((ValueTypeSlot*)e);
         }
     }
 
-    internal static unsafe void ReleaseHandle(fn* e)
+    internal static unsafe void ReleasePanelWeakHandle(WeakPanelSlot* e)
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
-    internal static unsafe void ReleaseHandleAlt(fo* e)
+    internal static unsafe void ReleaseHwndSourceWeakHandle(WeakHwndSourceSlot* e)
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
@@ -346,8 +346,8 @@ internal unsafe partial class Module1
     internal static unsafe void ShutdownWindow(hkgWindowWpf* e)
     {
         {
-            bqw((hkgWindow*)e);
-            ayi(e);
+            hkgWindow_shutdown((hkgWindow*)e);
+            hkgWindowWpf_releaseHandles(e);
         }
     }
 
@@ -355,7 +355,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            aym(f);
+            hkgWindowWpf_onPanelSizeChanged(f);
         }
     }
 
@@ -363,38 +363,38 @@ internal unsafe partial class Module1
     /// Returns false both when the target is collected and when it is not an HwndSource.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HasHwndSource(fo* e)
+    internal static unsafe bool HasHwndSource(WeakHwndSourceSlot* e)
     {
         unsafe
         {
-            return GetWeakReferenceTarget((cj*)e).Target as HwndSource != null;
+            return GetWeakReferenceTarget((GCHandleSlot*)e).Target as HwndSource != null;
         }
     }
 
-    internal static unsafe HwndSource GetHwndSource(fo* e)
+    internal static unsafe HwndSource GetHwndSource(WeakHwndSourceSlot* e)
     {
         unsafe
         {
-            return GetWeakReferenceTarget((cj*)e).Target as HwndSource;
+            return GetWeakReferenceTarget((GCHandleSlot*)e).Target as HwndSource;
         }
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HasPanel(fn* e)
+    internal static unsafe bool HasPanel(WeakPanelSlot* e)
     {
         unsafe
         {
             // The "as" cast means a collected or non-Panel target reads as absent instead of
             // throwing.
-            return GetWeakReferenceTarget((cj*)e).Target as Panel != null;
+            return GetWeakReferenceTarget((GCHandleSlot*)e).Target as Panel != null;
         }
     }
 
-    internal static unsafe Panel GetPanel(fn* e)
+    internal static unsafe Panel GetPanel(WeakPanelSlot* e)
     {
         unsafe
         {
-            return GetWeakReferenceTarget((cj*)e).Target as Panel;
+            return GetWeakReferenceTarget((GCHandleSlot*)e).Target as Panel;
         }
     }
 
@@ -403,7 +403,7 @@ internal unsafe partial class Module1
     /// gives null.
     /// </summary>
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ValueType GetValueTypeTarget(fp* e)
+    internal static unsafe ValueType GetValueTypeTarget(ValueTypeSlot* e)
     {
         unsafe
         {
@@ -415,7 +415,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeValueTypeHandle(fp* e)
+    internal static unsafe void FreeValueTypeHandle(ValueTypeSlot* e)
     {
         unsafe
         {
@@ -427,7 +427,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe D3DImage GetD3DImageTarget(fq* e)
+    internal static unsafe D3DImage GetD3DImageTarget(D3DImageSlot* e)
     {
         unsafe
         {
@@ -438,7 +438,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe D3DImage GetD3DImageSource(fq* e)
+    internal static unsafe D3DImage GetD3DImageSource(D3DImageSlot* e)
     {
         unsafe
         {
@@ -450,7 +450,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeD3DImageHandle(fq* e)
+    internal static unsafe void FreeD3DImageHandle(D3DImageSlot* e)
     {
         unsafe
         {
@@ -462,7 +462,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Panel GetPanelTarget(fr* e)
+    internal static unsafe Panel GetPanelTarget(PanelSlot* e)
     {
         unsafe
         {
@@ -473,7 +473,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Panel GetPanelSource(fr* e)
+    internal static unsafe Panel GetPanelSource(PanelSlot* e)
     {
         unsafe
         {
@@ -485,7 +485,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreePanelHandle(fr* e)
+    internal static unsafe void FreePanelHandle(PanelSlot* e)
     {
         unsafe
         {
@@ -497,7 +497,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe object GetObjectTarget(fs* e)
+    internal static unsafe object GetObjectTarget(ObjectSlot* e)
     {
         unsafe
         {
@@ -509,7 +509,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeObjectHandle(fs* e)
+    internal static unsafe void FreeObjectHandle(ObjectSlot* e)
     {
         unsafe
         {
@@ -521,7 +521,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Action GetActionTarget(ft* e)
+    internal static unsafe Action GetActionTarget(ActionSlot* e)
     {
         unsafe
         {
@@ -533,7 +533,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeActionHandle(ft* e)
+    internal static unsafe void FreeActionHandle(ActionSlot* e)
     {
         unsafe
         {
@@ -545,7 +545,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe RenderSurface GetRenderSurfaceTarget(fu* e)
+    internal static unsafe RenderSurface GetRenderSurfaceTarget(RenderSurfaceSlot* e)
     {
         unsafe
         {
@@ -557,7 +557,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeRenderSurfaceHandle(fu* e)
+    internal static unsafe void FreeRenderSurfaceHandle(RenderSurfaceSlot* e)
     {
         unsafe
         {
@@ -574,7 +574,7 @@ internal unsafe partial class Module1
     /// </summary>
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe fp* SetValueTypeTarget(fp* e, ValueType t)
+    internal static unsafe ValueTypeSlot* SetValueTypeTarget(ValueTypeSlot* e, ValueType t)
     {
         unsafe
         {
@@ -587,7 +587,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe fq* SetD3DImageTarget(fq* e, D3DImage t)
+    internal static unsafe D3DImageSlot* SetD3DImageTarget(D3DImageSlot* e, D3DImage t)
     {
         unsafe
         {
@@ -604,7 +604,7 @@ internal unsafe partial class Module1
     /// </summary>
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe fq* AllocD3DImageHandle(fq* e)
+    internal static unsafe D3DImageSlot* AllocD3DImageHandle(D3DImageSlot* e)
     {
         unsafe
         {
@@ -618,7 +618,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe fr* SetPanelTarget(fr* e, Panel t)
+    internal static unsafe PanelSlot* SetPanelTarget(PanelSlot* e, Panel t)
     {
         unsafe
         {
@@ -631,7 +631,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe fr* AllocPanelHandle(fr* e)
+    internal static unsafe PanelSlot* AllocPanelHandle(PanelSlot* e)
     {
         unsafe
         {
@@ -643,7 +643,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe fs* SetObjectTarget(fs* e, object t)
+    internal static unsafe ObjectSlot* SetObjectTarget(ObjectSlot* e, object t)
     {
         unsafe
         {
@@ -656,7 +656,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe fs* AllocObjectHandle(fs* e)
+    internal static unsafe ObjectSlot* AllocObjectHandle(ObjectSlot* e)
     {
         unsafe
         {
@@ -667,7 +667,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe Action GetActionTargetCopy(ft* e)
+    internal static unsafe Action GetActionTargetCopy(ActionSlot* e)
     {
         unsafe
         {
@@ -690,10 +690,10 @@ internal unsafe partial class Module1
             float z;
             float w;
             var hkstorage = hkvec;
-            w = *dqn(hkstorage, 3);
-            z = *dqn(hkstorage, 2);
-            y = *dqn(hkstorage, 1);
-            x = *dqn(hkstorage, 0);
+            w = *hkVector4f_getComponent(hkstorage, 3);
+            z = *hkVector4f_getComponent(hkstorage, 2);
+            y = *hkVector4f_getComponent(hkstorage, 1);
+            x = *hkVector4f_getComponent(hkstorage, 0);
             var cliResult = new Vector();
             cliResult.X = x;
             cliResult.Y = y;
@@ -710,9 +710,9 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            *cby(hkstorage, 0) = clivec.X;
-            *cby(hkstorage, 1) = clivec.Y;
-            *cby(hkstorage, 2) = clivec.Z;
+            *hkVector4f_getWritableComponent(hkstorage, 0) = clivec.X;
+            *hkVector4f_getWritableComponent(hkstorage, 1) = clivec.Y;
+            *hkVector4f_getWritableComponent(hkstorage, 2) = clivec.Z;
             return hkstorage;
         }
     }
@@ -754,8 +754,8 @@ internal unsafe partial class Module1
         unsafe
         {
             var cliResult = new Transform();
-            cliResult.Translation = ReadVector(cbw(hktransform));
-            cliResult.Rotation = bag(cbx(hktransform));
+            cliResult.Translation = ReadVector(hkTransformf_getTranslation(hktransform));
+            cliResult.Rotation = ReadRotation(hkTransformf_getRotation(hktransform));
             return cliResult;
         }
     }
@@ -769,10 +769,10 @@ internal unsafe partial class Module1
         unsafe
         {
             var clicolor = new Color();
-            clicolor.A = cbv(hkcolor);
-            clicolor.R = cbu(hkcolor);
-            clicolor.G = cbt(hkcolor);
-            clicolor.B = cbs(hkcolor);
+            clicolor.A = hkColor_getAlpha(hkcolor);
+            clicolor.R = hkColor_getRed(hkcolor);
+            clicolor.G = hkColor_getGreen(hkcolor);
+            clicolor.B = hkColor_getBlue(hkcolor);
             return clicolor;
         }
     }
@@ -781,7 +781,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            return cbr(clicolor.A, clicolor.R, clicolor.G, clicolor.B);
+            return hkColor_fromArgb(clicolor.A, clicolor.R, clicolor.G, clicolor.B);
         }
     }
 
@@ -792,12 +792,12 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            btg(e);
+            hkTransformf_destruct(e);
             if ((A_0 & 1u) != 0)
             {
                 if ((A_0 & 4u) == 0)
                 {
-                    can((void*)e, 64);
+                    hkTransformf_free((void*)e, 64);
                 }
                 else
                 {
@@ -812,12 +812,12 @@ internal unsafe partial class Module1
     /// The key is copied into both the tuple and the RenderObjectImpl; -1 is passed as the last
     /// constructor argument.
     /// </summary>
-    internal static unsafe Tuple<ulong, RenderObject> CreateRenderObjectPair(Havok.Vdb.d.__l6.gp* e, ulong* key, gw* val)
+    internal static unsafe Tuple<ulong, RenderObject> CreateRenderObjectPair(Havok.Vdb.ReadRenderObjects.__l6.RenderObjectPairClosure* e, ulong* key, gw* val)
     {
         unsafe
         {
-            var rep = bvp(bto(*(long*)e));
-            var sel = cah(bqf(*(long*)e));
+            var rep = hkgVdbRenderManager_getGeometryControl(hkgVdbPlugin_getRenderManager(*(long*)e));
+            var sel = hkgVdbWidgetManager_getSelectionWidget(hkgVdbPlugin_getWidgetManager(*(long*)e));
             var res = new RenderObjectImpl(rep, sel, *key, -1);
             return Tuple.Create(*key, (RenderObject)res);
         }
@@ -827,14 +827,14 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
     internal static unsafe void DisposeSetupInfoUpdatedSignal(hkVdbCmdSignals.SetupInfoUpdatedSignal* e)
     {
         {
-            bsj((PaddingBlock19*)e);
+            SetupInfoUpdatedSignalBlock_destruct((SetupInfoUpdatedSignalBlock*)e);
         }
 
     }
@@ -842,7 +842,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeServerSettingsUpdatedSignal(hkVdbCmdSignals.ServerSettingsUpdatedSignal* e)
     {
         {
-            bsk((PaddingBlock03*)e);
+            ServerSettingsUpdatedSignalBlock_destruct((ServerSettingsUpdatedSignalBlock*)e);
         }
 
     }
@@ -850,7 +850,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposePlaybackInfoUpdatedSignal(hkVdbCmdSignals.PlaybackInfoUpdatedSignal* e)
     {
         {
-            bsl((PaddingBlock17*)e);
+            PlaybackInfoUpdatedSignalBlock_destruct((PlaybackInfoUpdatedSignalBlock*)e);
         }
 
     }
@@ -858,7 +858,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposePlaybackSaveSignal(hkVdbCmdSignals.PlaybackSaveSignal* e)
     {
         {
-            bsm((PaddingBlock18*)e);
+            PlaybackSaveSignalBlock_destruct((PlaybackSaveSignalBlock*)e);
         }
 
     }
@@ -866,7 +866,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeProcessesUpdatedSignal(hkVdbCmdSignals.ProcessesUpdatedSignal* e)
     {
         {
-            bsn((PaddingBlock12*)e);
+            ProcessesUpdatedSignalBlock_destruct((ProcessesUpdatedSignalBlock*)e);
         }
 
     }
@@ -874,7 +874,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposePerfStatsUpdatedSignal(hkVdbCmdSignals.PerfStatsUpdatedSignal* e)
     {
         {
-            bso((PaddingBlock16*)e);
+            PerfStatsUpdatedSignalBlock_destruct((PerfStatsUpdatedSignalBlock*)e);
         }
 
     }
@@ -882,7 +882,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeMemStatsUpdatedSignal(hkVdbCmdSignals.MemStatsUpdatedSignal* e)
     {
         {
-            bsp((PaddingBlock15*)e);
+            MemStatsUpdatedSignalBlock_destruct((MemStatsUpdatedSignalBlock*)e);
         }
 
     }
@@ -890,7 +890,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeFrameStatsUpdatedSignal(hkVdbCmdSignals.FrameStatsUpdatedSignal* e)
     {
         {
-            bsq((PaddingBlock02*)e);
+            FrameStatsUpdatedSignalBlock_destruct((FrameStatsUpdatedSignalBlock*)e);
         }
 
     }
@@ -898,7 +898,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeDisplayOptionsUpdatedSignal(hkVdbCmdSignals.DisplayOptionsUpdatedSignal* e)
     {
         {
-            bsr((PaddingBlock14*)e);
+            DisplayOptionsUpdatedSignalBlock_destruct((DisplayOptionsUpdatedSignalBlock*)e);
         }
 
     }
@@ -906,7 +906,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeGeometryCmdReceivedSignal(hkVdbCmdSignals.GeometryCmdReceivedSignal* e)
     {
         {
-            bss((PaddingBlock09*)e);
+            GeometryCmdReceivedSignalBlock_destruct((GeometryCmdReceivedSignalBlock*)e);
         }
 
     }
@@ -914,7 +914,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeDisplayCmdReceivedSignal(hkVdbCmdSignals.DisplayCmdReceivedSignal* e)
     {
         {
-            bst((PaddingBlock07*)e);
+            DisplayCmdReceivedSignalBlock_destruct((DisplayCmdReceivedSignalBlock*)e);
         }
 
     }
@@ -922,7 +922,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeFlushDisplaySignal(hkVdbCmdSignals.FlushDisplaySignal* e)
     {
         {
-            bsu((PaddingBlock01*)e);
+            FlushDisplaySignalBlock_destruct((FlushDisplaySignalBlock*)e);
         }
 
     }
@@ -930,7 +930,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeCameraCmdReceivedSignal(hkVdbCmdSignals.CameraCmdReceivedSignal* e)
     {
         {
-            bsv((PaddingBlock04*)e);
+            CameraCmdReceivedSignalBlock_destruct((CameraCmdReceivedSignalBlock*)e);
         }
 
     }
@@ -938,7 +938,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeTextCmdReceivedSignal(hkVdbCmdSignals.TextCmdReceivedSignal* e)
     {
         {
-            bsw((PaddingBlock13*)e);
+            TextCmdReceivedSignalBlock_destruct((TextCmdReceivedSignalBlock*)e);
         }
 
     }
@@ -946,7 +946,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeObjectTypeRegisteredSignal(hkVdbCmdSignals.ObjectTypeRegisteredSignal* e)
     {
         {
-            bsx((PaddingBlock22*)e);
+            ObjectTypeRegisteredSignalBlock_destruct((ObjectTypeRegisteredSignalBlock*)e);
         }
 
     }
@@ -954,7 +954,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeObjectsCmdReceivedSignal(hkVdbCmdSignals.ObjectsCmdReceivedSignal* e)
     {
         {
-            bsy((PaddingBlock11*)e);
+            ObjectsCmdReceivedSignalBlock_destruct((ObjectsCmdReceivedSignalBlock*)e);
         }
 
     }
@@ -962,7 +962,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeConnectivityCmdReceivedSignal(hkVdbCmdSignals.ConnectivityCmdReceivedSignal* e)
     {
         {
-            bsz((PaddingBlock05*)e);
+            ConnectivityCmdReceivedSignalBlock_destruct((ConnectivityCmdReceivedSignalBlock*)e);
         }
 
     }
@@ -970,7 +970,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeObjectCacheEntriesDisposedSignal(hkVdbCmdSignals.ObjectCacheEntriesDisposedSignal* e)
     {
         {
-            bta((PaddingBlock10*)e);
+            ObjectCacheEntriesDisposedSignalBlock_destruct((ObjectCacheEntriesDisposedSignalBlock*)e);
         }
 
     }
@@ -978,7 +978,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeInternalObjectsCmdReceivedSignal(hkVdbCmdSignals.InternalObjectsCmdReceivedSignal* e)
     {
         {
-            btb((PaddingBlock21*)e);
+            InternalObjectsCmdReceivedSignalBlock_destruct((InternalObjectsCmdReceivedSignalBlock*)e);
         }
 
     }
@@ -986,7 +986,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeInternalObjectCacheEntriesDisposedSignal(hkVdbCmdSignals.InternalObjectCacheEntriesDisposedSignal* e)
     {
         {
-            btc((PaddingBlock20*)e);
+            InternalObjectCacheEntriesDisposedSignalBlock_destruct((InternalObjectCacheEntriesDisposedSignalBlock*)e);
         }
 
     }
@@ -994,7 +994,7 @@ internal unsafe partial class Module1
     internal static unsafe void DisposeFileReceivedSignal(hkVdbCmdSignals.FileReceivedSignal* e)
     {
         {
-            btd((PaddingBlock08*)e);
+            FileReceivedSignalBlock_destruct((FileReceivedSignalBlock*)e);
         }
 
     }
@@ -1007,12 +1007,12 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            bbs(e);
+            hkVdbCmdSignals_destruct(e);
             if ((A_0 & 1u) != 0)
             {
                 if ((A_0 & 4u) == 0)
                 {
-                    brm((void*)e, 352);
+                    hkVdbCmdSignals_free((void*)e, 352);
                 }
                 else
                 {
@@ -1026,20 +1026,20 @@ internal unsafe partial class Module1
     /// <summary>
     /// A null list is treated as empty, so the native array is resized to zero entries.
     /// </summary>
-    internal static unsafe void CopyUlongListToHk(IList<ulong> cliarray, hd* hkarray, Havok.Vdb.Convert.Array.g.__l2.gr convert)
+    internal static unsafe void CopyUlongListToHk(IList<ulong> cliarray, hkUlongArray* hkarray, Havok.Vdb.Convert.Array.CopyUlongListToHk.__l2.UlongToHkConverter convert)
     {
         unsafe
         {
             var sz = (cliarray != null) ? (int)cliarray.Count : 0;
-            byj(hkarray, sz);
+            hkUlongArray_setSize(hkarray, sz);
             // The loop bound is the native array's count after resizing, not the managed count, so
             // the two must match or indexing goes past the list.
-            for (int j = 0; j < byh((hg*)hkarray); ++j)
+            for (int j = 0; j < hkUlongArrayBase_getSize((hkUlongArrayBase*)hkarray); ++j)
             {
                 // Each ulong is copied bit-for-bit as a long, so values above long.MaxValue keep
                 // their bits and are not converted.
                 var a = cliarray[j];
-                *(long*)byk((hg*)hkarray, j) = *(long*)&a;
+                *(long*)hkUlongArrayBase_getElement((hkUlongArrayBase*)hkarray, j) = *(long*)&a;
             }
         }
     }
@@ -1055,15 +1055,15 @@ internal unsafe partial class Module1
     /// <summary>
     /// Same deleting-destructor flag convention, for a 16-byte block.
     /// </summary>
-    internal static unsafe void* DestroyHlBlock(hl* e, uint A_0)
+    internal static unsafe void* DestroyUlongArrayStorage(hkUlongArrayStorage* e, uint A_0)
     {
         {
-            byq(e);
+            hkUlongArrayStorage_destruct(e);
             if ((A_0 & 1u) != 0)
             {
                 if ((A_0 & 4u) == 0)
                 {
-                    byp((void*)e, 16);
+                    hkUlongArrayStorage_free((void*)e, 16);
                 }
                 else
                 {
@@ -1078,7 +1078,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
@@ -1099,10 +1099,10 @@ internal unsafe partial class Module1
             float z;
             float w;
             var hkstorage = hkvec;
-            w = *dqn(hkstorage, 3);
-            z = *dqn(hkstorage, 2);
-            y = *dqn(hkstorage, 1);
-            x = *dqn(hkstorage, 0);
+            w = *hkVector4f_getComponent(hkstorage, 3);
+            z = *hkVector4f_getComponent(hkstorage, 2);
+            y = *hkVector4f_getComponent(hkstorage, 1);
+            x = *hkVector4f_getComponent(hkstorage, 0);
             var cliResult = new Vector();
             cliResult.X = x;
             cliResult.Y = y;
@@ -1116,7 +1116,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            bde((gv*)e);
+            FreeGvHandle((gv*)e);
         }
     }
 
@@ -1124,7 +1124,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
@@ -1149,19 +1149,19 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static unsafe IList<string> ReadStringList(ct* hkarray)
+    internal static unsafe IList<string> ReadStringList(hkStringPtrArray* hkarray)
     {
         unsafe
         {
-            Havok.Vdb.Convert.Array.i.__l2.ig convert = default(Havok.Vdb.Convert.Array.i.__l2.ig);
-            return bdw(hkarray, convert);
+            Havok.Vdb.Convert.Array.ReadStringList.__l2.HkStringToStringConverter convert = default(Havok.Vdb.Convert.Array.ReadStringList.__l2.HkStringToStringConverter);
+            return ReadStringListInto(hkarray, convert);
         }
     }
 
     internal static unsafe void FreeIiHandle(ii* e)
     {
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
@@ -1177,10 +1177,10 @@ internal unsafe partial class Module1
         unsafe
         {
             var clicolor = new Color();
-            clicolor.A = cbv(hkcolor);
-            clicolor.R = cbu(hkcolor);
-            clicolor.G = cbt(hkcolor);
-            clicolor.B = cbs(hkcolor);
+            clicolor.A = hkColor_getAlpha(hkcolor);
+            clicolor.R = hkColor_getRed(hkcolor);
+            clicolor.G = hkColor_getGreen(hkcolor);
+            clicolor.B = hkColor_getBlue(hkcolor);
             return clicolor;
         }
     }
@@ -1195,32 +1195,32 @@ internal unsafe partial class Module1
         {
             if (use == hkVdbConnectionUse.Enum.ACTIVE)
             {
-                bep(e, &client);
+                UpdateCanTweakObjects(e, &client);
             }
         }
     }
 
-    internal static unsafe void FreeJdHandle(jd* e)
+    internal static unsafe void FreeWeakObjectHandlerHandle(WeakObjectHandlerSlot* e)
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
-    internal static unsafe void ReleaseDisposedRegistryRef(je* e)
+    internal static unsafe void ReleaseDisposedRegistryRef(DisposedObjectRegistrySlotHolder* e)
     {
         unsafe
         {
-            FreeDisposedObjectRegistryHandle((jh*)e);
+            FreeDisposedObjectRegistryHandle((DisposedObjectRegistrySlot*)e);
         }
     }
 
-    internal static unsafe void ReleaseObjectsChangedRef(jf* e)
+    internal static unsafe void ReleaseObjectsChangedRef(ObjectsChangedArgsSlotHolder* e)
     {
         unsafe
         {
-            FreeObjectsChangedHandle((jg*)e);
+            FreeObjectsChangedHandle((ObjectsChangedArgsSlot*)e);
         }
     }
 
@@ -1228,12 +1228,12 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ObjectsChangedEventArgs GetObjectsChangedArgs(jg* e)
+    internal static unsafe ObjectsChangedEventArgs GetObjectsChangedArgs(ObjectsChangedArgsSlot* e)
     {
         unsafe
         {
@@ -1244,7 +1244,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ObjectsChangedEventArgs GetObjectsChangedArgsCopy(jg* e)
+    internal static unsafe ObjectsChangedEventArgs GetObjectsChangedArgsCopy(ObjectsChangedArgsSlot* e)
     {
         unsafe
         {
@@ -1256,7 +1256,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeObjectsChangedHandle(jg* e)
+    internal static unsafe void FreeObjectsChangedHandle(ObjectsChangedArgsSlot* e)
     {
         unsafe
         {
@@ -1268,7 +1268,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe DisposedObjectRegistry GetDisposedObjectRegistry(jh* e)
+    internal static unsafe DisposedObjectRegistry GetDisposedObjectRegistry(DisposedObjectRegistrySlot* e)
     {
         unsafe
         {
@@ -1279,7 +1279,7 @@ internal unsafe partial class Module1
     }
 
     [System.Security.SecuritySafeCritical]
-    internal static unsafe DisposedObjectRegistry GetDisposedObjectRegistryCopy(jh* e)
+    internal static unsafe DisposedObjectRegistry GetDisposedObjectRegistryCopy(DisposedObjectRegistrySlot* e)
     {
         unsafe
         {
@@ -1291,7 +1291,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeDisposedObjectRegistryHandle(jh* e)
+    internal static unsafe void FreeDisposedObjectRegistryHandle(DisposedObjectRegistrySlot* e)
     {
         unsafe
         {
@@ -1304,7 +1304,7 @@ internal unsafe partial class Module1
 
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe jg* SetObjectsChangedArgs(jg* e, ObjectsChangedEventArgs t)
+    internal static unsafe ObjectsChangedArgsSlot* SetObjectsChangedArgs(ObjectsChangedArgsSlot* e, ObjectsChangedEventArgs t)
     {
         unsafe
         {
@@ -1315,11 +1315,11 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static unsafe IList<ulong> ReadUlongList(go* hkarray)
+    internal static unsafe IList<ulong> ReadUlongList(hkObjectIdArray* hkarray)
     {
         unsafe
         {
-            Havok.Vdb.Convert.Array.j.__l2.iu convert = default(Havok.Vdb.Convert.Array.j.__l2.iu);
+            Havok.Vdb.Convert.Array.ReadUlongList.__l2.HkUlongToUlongConverter convert = default(Havok.Vdb.Convert.Array.ReadUlongList.__l2.HkUlongToUlongConverter);
             return ReadUlongListInto(hkarray, convert);
         }
     }
@@ -1328,15 +1328,15 @@ internal unsafe partial class Module1
     /// The list is pre-sized from the native count, but the count is read again on every pass, so
     /// the native array must not change while it is copied.
     /// </summary>
-    internal static unsafe IList<ulong> ReadUlongListInto(go* hkarray, Havok.Vdb.Convert.Array.j.__l2.iu convert)
+    internal static unsafe IList<ulong> ReadUlongListInto(hkObjectIdArray* hkarray, Havok.Vdb.Convert.Array.ReadUlongList.__l2.HkUlongToUlongConverter convert)
     {
         unsafe
         {
-            var sz = ced(hkarray);
+            var sz = hkObjectIdArray_getSize(hkarray);
             IList<ulong> clivec = new List<ulong>(sz);
-            for (int j = 0; j < ced(hkarray); ++j)
+            for (int j = 0; j < hkObjectIdArray_getSize(hkarray); ++j)
             {
-                ulong* ul = cec(hkarray, j);
+                ulong* ul = hkObjectIdArray_getElement(hkarray, j);
                 clivec.Add((ulong)*ul);
             }
 
@@ -1396,7 +1396,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
@@ -1420,7 +1420,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
@@ -1436,7 +1436,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            FreeGCHandle((cj*)e);
+            FreeGCHandle((GCHandleSlot*)e);
         }
     }
 
@@ -1448,7 +1448,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            chs((hkVersionReporter.PlatformInfo*)e);
+            hkVersionReporter_PlatformInfo_construct((hkVersionReporter.PlatformInfo*)e);
             return e;
         }
     }
@@ -1457,7 +1457,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            chs((hkVersionReporter.PlatformInfo*)e);
+            hkVersionReporter_PlatformInfo_construct((hkVersionReporter.PlatformInfo*)e);
             return e;
         }
     }
@@ -1483,10 +1483,10 @@ internal unsafe partial class Module1
         unsafe
         {
             var clicolor = new Color();
-            clicolor.A = cbv(hkcolor);
-            clicolor.R = cbu(hkcolor);
-            clicolor.G = cbt(hkcolor);
-            clicolor.B = cbs(hkcolor);
+            clicolor.A = hkColor_getAlpha(hkcolor);
+            clicolor.R = hkColor_getRed(hkcolor);
+            clicolor.G = hkColor_getGreen(hkcolor);
+            clicolor.B = hkColor_getBlue(hkcolor);
             return clicolor;
         }
     }
@@ -1498,12 +1498,12 @@ internal unsafe partial class Module1
     internal static unsafe void* DestroyMemoryStatisticsEntry(hkMemorySystem.MemoryStatistics.Entry* e, uint A_0)
     {
         {
-            brb((hkStringPtr*)e);
+            hkStringPtr_destruct((hkStringPtr*)e);
             if ((A_0 & 1u) != 0)
             {
                 if ((A_0 & 4u) == 0)
                 {
-                    cky((void*)e, 56);
+                    hkMemorySystem_MemoryStatistics_Entry_free((void*)e, 56);
                 }
                 else
                 {
@@ -1518,9 +1518,9 @@ internal unsafe partial class Module1
     {
         // _Children is created only when there is at least one child, so with no children it keeps
         // its previous value, which may be null.
-        if (cjj((kr*)stats) > 0)
+        if (hkMemoryStatisticsEntryArray_getSize((hkMemoryStatisticsEntryArray*)stats) > 0)
             dst._Children = new List<IMemoryNode>();
-        for (int i = 0; i < cjj((kr*)stats); ++i)
-            dst._Children.Add(new MemoryNode(target, cji((kr*)stats, i)));
+        for (int i = 0; i < hkMemoryStatisticsEntryArray_getSize((hkMemoryStatisticsEntryArray*)stats); ++i)
+            dst._Children.Add(new MemoryNode(target, hkMemoryStatisticsEntryArray_getElement((hkMemoryStatisticsEntryArray*)stats, i)));
     }
 }

@@ -3,12 +3,12 @@
 // functions work on it, and Free* sets it back to 0.
 namespace Havok.Vdb
 {
-    internal static class d
+    internal static class ReadRenderObjects
     {
         internal static class __l6
         {
             /// <summary>Captures the plugin pointer (read as a long by CreateRenderObjectPair).</summary>
-            internal struct gp
+            internal struct RenderObjectPairClosure
             {
                 long plugin;
             }
@@ -20,29 +20,29 @@ namespace Havok.Vdb
     {
         internal static class Array
         {
-            internal static class g
+            internal static class CopyUlongListToHk
             {
                 internal static class __l2
                 {
-                    internal struct gr
+                    internal struct UlongToHkConverter
                     {
                     }
                 }
             }
-            internal static class i
+            internal static class ReadStringList
             {
                 internal static class __l2
                 {
-                    internal struct ig
+                    internal struct HkStringToStringConverter
                     {
                     }
                 }
             }
-            internal static class j
+            internal static class ReadUlongList
             {
                 internal static class __l2
                 {
-                    internal struct iu
+                    internal struct HkUlongToUlongConverter
                     {
                     }
                 }
@@ -51,22 +51,22 @@ namespace Havok.Vdb
     }
 }
 
-internal struct cj { long handle; }
-internal struct ci { long handle; }
-internal struct fh { long handle; }
-internal struct fi { long handle; }
-internal struct fj { long handle; }
-internal struct fk { long handle; }
-internal struct fl { long handle; }
-internal struct fm { long handle; }
-internal struct fn { long handle; }
-internal struct fo { long handle; }
-internal struct fp { long handle; }
-internal struct fq { long handle; }
-internal struct fr { long handle; }
-internal struct fs { long handle; }
-internal struct ft { long handle; }
-internal struct fu { long handle; }
+internal struct GCHandleSlot { long handle; }
+internal struct WeakClientSlot { long handle; }
+internal struct RenderSurfaceSlotHolder { long handle; }
+internal struct ActionSlotHolder { long handle; }
+internal struct ObjectSlotHolder { long handle; }
+internal struct PanelSlotHolder { long handle; }
+internal struct D3DImageSlotHolder { long handle; }
+internal struct ValueTypeSlotHolder { long handle; }
+internal struct WeakPanelSlot { long handle; }
+internal struct WeakHwndSourceSlot { long handle; }
+internal struct ValueTypeSlot { long handle; }
+internal struct D3DImageSlot { long handle; }
+internal struct PanelSlot { long handle; }
+internal struct ObjectSlot { long handle; }
+internal struct ActionSlot { long handle; }
+internal struct RenderSurfaceSlot { long handle; }
 internal struct gu { long handle; }
 internal struct gv { long handle; }
 internal struct gx { long handle; }
@@ -74,19 +74,19 @@ internal struct hv { long handle; }
 internal struct ib { long handle; }
 internal struct ii { long handle; }
 internal struct jc { long handle; }
-internal struct jd { long handle; }
-internal struct je { long handle; }
-internal struct jf { long handle; }
-internal struct jg { long handle; }
-internal struct jh { long handle; }
+internal struct WeakObjectHandlerSlot { long handle; }
+internal struct DisposedObjectRegistrySlotHolder { long handle; }
+internal struct ObjectsChangedArgsSlotHolder { long handle; }
+internal struct ObjectsChangedArgsSlot { long handle; }
+internal struct DisposedObjectRegistrySlot { long handle; }
 internal struct ju { long handle; }
 internal struct ka { long handle; }
 internal struct kf { long handle; }
 
 internal unsafe partial class Module1
 {
-    internal static unsafe void bde(gv* handle)
+    internal static unsafe void FreeGvHandle(gv* handle)
     {
-        FreeGCHandle((cj*)handle);
+        FreeGCHandle((GCHandleSlot*)handle);
     }
 }

@@ -33,18 +33,18 @@ internal unsafe struct NativeArray
         a->Size = n;
     }
 
-    internal static go* NewUlongs(IList<ulong> values)
+    internal static hkObjectIdArray* NewUlongs(IList<ulong> values)
     {
-        var a = (go*)Native.Alloc(sizeof(NativeArray));
+        var a = (hkObjectIdArray*)Native.Alloc(sizeof(NativeArray));
         Resize(a, values.Count, sizeof(ulong));
         for (int i = 0; i < values.Count; i++) ((ulong*)((NativeArray*)a)->Data)[i] = values[i];
         return a;
     }
 
     /// <summary>An array of hkStringPtr (UTF-8, zero-terminated).</summary>
-    internal static ct* NewStrings(IList<string> values)
+    internal static hkStringPtrArray* NewStrings(IList<string> values)
     {
-        var a = (ct*)Native.Alloc(sizeof(NativeArray));
+        var a = (hkStringPtrArray*)Native.Alloc(sizeof(NativeArray));
         Resize(a, values.Count, sizeof(IntPtr));
         for (int i = 0; i < values.Count; i++) ((hkStringPtr*)((NativeArray*)a)->Data)[i] = NativeString.New(values[i]);
         return a;
@@ -171,44 +171,44 @@ namespace Havok.Vdb
 internal unsafe partial class Module1
 {
     // Sized frees of the deleting destructors; the array path frees the same way.
-    internal static void bnq(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
-    internal static void can(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
-    internal static void brm(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
-    internal static void byp(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
-    internal static void cky(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
+    internal static void hkVdbCmdBlock_free(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
+    internal static void hkTransformf_free(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
+    internal static void hkVdbCmdSignals_free(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
+    internal static void hkUlongArrayStorage_free(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
+    internal static void hkMemorySystem_MemoryStatistics_Entry_free(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
     internal static void delete(void* p, int size) { VdbInterop.hkMemory_bufFree(p, size); }
 
     // Destructors: a command block and a 16-byte block own their data buffer; a transform owns
     // nothing; a memory-statistics entry owns its name.
-    internal static void ats(hkVdbCmdBlock* block) { Native.Free(((NativeArray*)block)->Data); ((NativeArray*)block)->Data = null; }
-    internal static void btg(hkTransformf* transform) { }
-    internal static void byq(hl* block) { Native.Free(((NativeArray*)block)->Data); ((NativeArray*)block)->Data = null; }
-    internal static void brb(hkStringPtr* str) { NativeString.Free(str); }
-    internal static void bol(cv* utf8) { NativeString.Free((hkStringPtr*)utf8); }
+    internal static void hkVdbCmdBlock_destruct(hkVdbCmdBlock* block) { Native.Free(((NativeArray*)block)->Data); ((NativeArray*)block)->Data = null; }
+    internal static void hkTransformf_destruct(hkTransformf* transform) { }
+    internal static void hkUlongArrayStorage_destruct(hkUlongArrayStorage* block) { Native.Free(((NativeArray*)block)->Data); ((NativeArray*)block)->Data = null; }
+    internal static void hkStringPtr_destruct(hkStringPtr* str) { NativeString.Free(str); }
+    internal static void hkUtf8_Utf8FromWide_destruct(Utf8FromWideStorage* utf8) { NativeString.Free((hkStringPtr*)utf8); }
 
     // hkVector4f components; both names give the address of component i.
-    internal static float* dqn(hkVector4f* v, int i) { return (float*)v + i; }
-    internal static float* cby(hkVector4f* v, int i) { return dqn(v, i); }
+    internal static float* hkVector4f_getComponent(hkVector4f* v, int i) { return (float*)v + i; }
+    internal static float* hkVector4f_getWritableComponent(hkVector4f* v, int i) { return hkVector4f_getComponent(v, i); }
 
     // hkTransformf: three rotation columns, then the translation.
-    internal static hkVector4f* cbw(hkTransformf* t) { return (hkVector4f*)((byte*)t + 48); }
-    internal static hkRotationf* cbx(hkTransformf* t) { return (hkRotationf*)t; }
+    internal static hkVector4f* hkTransformf_getTranslation(hkTransformf* t) { return (hkVector4f*)((byte*)t + 48); }
+    internal static hkRotationf* hkTransformf_getRotation(hkTransformf* t) { return (hkRotationf*)t; }
 
     // Packed ARGB colour channels.
-    internal static byte cbv(uint color) { return (byte)(color >> 24); }
-    internal static byte cbu(uint color) { return (byte)(color >> 16); }
-    internal static byte cbt(uint color) { return (byte)(color >> 8); }
-    internal static byte cbs(uint color) { return (byte)color; }
-    internal static uint cbr(byte a, byte r, byte g, byte b) { return (uint)a << 24 | (uint)r << 16 | (uint)g << 8 | b; }
+    internal static byte hkColor_getAlpha(uint color) { return (byte)(color >> 24); }
+    internal static byte hkColor_getRed(uint color) { return (byte)(color >> 16); }
+    internal static byte hkColor_getGreen(uint color) { return (byte)(color >> 8); }
+    internal static byte hkColor_getBlue(uint color) { return (byte)color; }
+    internal static uint hkColor_fromArgb(byte a, byte r, byte g, byte b) { return (uint)a << 24 | (uint)r << 16 | (uint)g << 8 | b; }
 
-    // Arrays of ids: hd and hg, and go, are the same layout.
-    internal static void byj(hd* array, int size) { NativeArray.Resize(array, size, sizeof(ulong)); }
-    internal static int byh(hg* array) { return ((NativeArray*)array)->Size; }
-    internal static ulong* byk(hg* array, int i) { return (ulong*)((NativeArray*)array)->Data + i; }
-    internal static int ced(go* array) { return byh((hg*)array); }
-    internal static ulong* cec(go* array, int i) { return byk((hg*)array, i); }
+    // Arrays of ids: hkUlongArray, hkUlongArrayBase and hkObjectIdArray are the same layout.
+    internal static void hkUlongArray_setSize(hkUlongArray* array, int size) { NativeArray.Resize(array, size, sizeof(ulong)); }
+    internal static int hkUlongArrayBase_getSize(hkUlongArrayBase* array) { return ((NativeArray*)array)->Size; }
+    internal static ulong* hkUlongArrayBase_getElement(hkUlongArrayBase* array, int i) { return (ulong*)((NativeArray*)array)->Data + i; }
+    internal static int hkObjectIdArray_getSize(hkObjectIdArray* array) { return hkUlongArrayBase_getSize((hkUlongArrayBase*)array); }
+    internal static ulong* hkObjectIdArray_getElement(hkObjectIdArray* array, int i) { return hkUlongArrayBase_getElement((hkUlongArrayBase*)array, i); }
 
-    internal static IList<string> bdw(ct* array, Havok.Vdb.Convert.Array.i.__l2.ig convert)
+    internal static IList<string> ReadStringListInto(hkStringPtrArray* array, Havok.Vdb.Convert.Array.ReadStringList.__l2.HkStringToStringConverter convert)
     {
         var a = (NativeArray*)array;
         var list = new List<string>(a->Size);
@@ -236,30 +236,30 @@ internal unsafe partial class Module1
     internal static void cib(bi.Slot* slot) { Native.ReleaseSlot(slot); }
 
     // Embedded command signals of hkVdbCmdSignals.
-    internal static void bsj(PaddingBlock19* signal) { Native.DisposeSignal(signal); }
-    internal static void bsk(PaddingBlock03* signal) { Native.DisposeSignal(signal); }
-    internal static void bsl(PaddingBlock17* signal) { Native.DisposeSignal(signal); }
-    internal static void bsm(PaddingBlock18* signal) { Native.DisposeSignal(signal); }
-    internal static void bsn(PaddingBlock12* signal) { Native.DisposeSignal(signal); }
-    internal static void bso(PaddingBlock16* signal) { Native.DisposeSignal(signal); }
-    internal static void bsp(PaddingBlock15* signal) { Native.DisposeSignal(signal); }
-    internal static void bsq(PaddingBlock02* signal) { Native.DisposeSignal(signal); }
-    internal static void bsr(PaddingBlock14* signal) { Native.DisposeSignal(signal); }
-    internal static void bss(PaddingBlock09* signal) { Native.DisposeSignal(signal); }
-    internal static void bst(PaddingBlock07* signal) { Native.DisposeSignal(signal); }
-    internal static void bsu(PaddingBlock01* signal) { Native.DisposeSignal(signal); }
-    internal static void bsv(PaddingBlock04* signal) { Native.DisposeSignal(signal); }
-    internal static void bsw(PaddingBlock13* signal) { Native.DisposeSignal(signal); }
-    internal static void bsx(PaddingBlock22* signal) { Native.DisposeSignal(signal); }
-    internal static void bsy(PaddingBlock11* signal) { Native.DisposeSignal(signal); }
-    internal static void bsz(PaddingBlock05* signal) { Native.DisposeSignal(signal); }
-    internal static void bta(PaddingBlock10* signal) { Native.DisposeSignal(signal); }
-    internal static void btb(PaddingBlock21* signal) { Native.DisposeSignal(signal); }
-    internal static void btc(PaddingBlock20* signal) { Native.DisposeSignal(signal); }
-    internal static void btd(PaddingBlock08* signal) { Native.DisposeSignal(signal); }
+    internal static void SetupInfoUpdatedSignalBlock_destruct(SetupInfoUpdatedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void ServerSettingsUpdatedSignalBlock_destruct(ServerSettingsUpdatedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void PlaybackInfoUpdatedSignalBlock_destruct(PlaybackInfoUpdatedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void PlaybackSaveSignalBlock_destruct(PlaybackSaveSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void ProcessesUpdatedSignalBlock_destruct(ProcessesUpdatedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void PerfStatsUpdatedSignalBlock_destruct(PerfStatsUpdatedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void MemStatsUpdatedSignalBlock_destruct(MemStatsUpdatedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void FrameStatsUpdatedSignalBlock_destruct(FrameStatsUpdatedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void DisplayOptionsUpdatedSignalBlock_destruct(DisplayOptionsUpdatedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void GeometryCmdReceivedSignalBlock_destruct(GeometryCmdReceivedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void DisplayCmdReceivedSignalBlock_destruct(DisplayCmdReceivedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void FlushDisplaySignalBlock_destruct(FlushDisplaySignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void CameraCmdReceivedSignalBlock_destruct(CameraCmdReceivedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void TextCmdReceivedSignalBlock_destruct(TextCmdReceivedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void ObjectTypeRegisteredSignalBlock_destruct(ObjectTypeRegisteredSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void ObjectsCmdReceivedSignalBlock_destruct(ObjectsCmdReceivedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void ConnectivityCmdReceivedSignalBlock_destruct(ConnectivityCmdReceivedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void ObjectCacheEntriesDisposedSignalBlock_destruct(ObjectCacheEntriesDisposedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void InternalObjectsCmdReceivedSignalBlock_destruct(InternalObjectsCmdReceivedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void InternalObjectCacheEntriesDisposedSignalBlock_destruct(InternalObjectCacheEntriesDisposedSignalBlock* signal) { Native.DisposeSignal(signal); }
+    internal static void FileReceivedSignalBlock_destruct(FileReceivedSignalBlock* signal) { Native.DisposeSignal(signal); }
 
     /// <summary>Disposes the 21 embedded signals, then the set's own handle.</summary>
-    internal static void bbs(hkVdbCmdSignals* signals)
+    internal static void hkVdbCmdSignals_destruct(hkVdbCmdSignals* signals)
     {
         var p = (byte*)signals;
         DisposeSetupInfoUpdatedSignal((hkVdbCmdSignals.SetupInfoUpdatedSignal*)(p + 16 * 1));

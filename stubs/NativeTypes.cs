@@ -222,7 +222,7 @@ namespace hkUtf8
 }
 
 // Helper types that Module1 casts to: arrays, subscription slots, signal blocks
-internal struct cv
+internal struct Utf8FromWideStorage
 {
     long opaque;
 }
@@ -287,27 +287,27 @@ internal struct gs
     }
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct go
+internal struct hkObjectIdArray
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct hd
+internal struct hkUlongArray
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct hg
+internal struct hkUlongArrayBase
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct hl
+internal struct hkUlongArrayStorage
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct ct
+internal struct hkStringPtrArray
 {
     long opaque;
 }
@@ -472,107 +472,107 @@ internal struct bi
     }
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock01
+internal struct FlushDisplaySignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock02
+internal struct FrameStatsUpdatedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock03
+internal struct ServerSettingsUpdatedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock04
+internal struct CameraCmdReceivedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock05
+internal struct ConnectivityCmdReceivedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock07
+internal struct DisplayCmdReceivedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock08
+internal struct FileReceivedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock09
+internal struct GeometryCmdReceivedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock10
+internal struct ObjectCacheEntriesDisposedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock11
+internal struct ObjectsCmdReceivedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock12
+internal struct ProcessesUpdatedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock13
+internal struct TextCmdReceivedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock14
+internal struct DisplayOptionsUpdatedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock15
+internal struct MemStatsUpdatedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock16
+internal struct PerfStatsUpdatedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock17
+internal struct PlaybackInfoUpdatedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock18
+internal struct PlaybackSaveSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock19
+internal struct SetupInfoUpdatedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock20
+internal struct InternalObjectCacheEntriesDisposedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock21
+internal struct InternalObjectsCmdReceivedSignalBlock
 {
     long opaque;
 }
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 16)]
-internal struct PaddingBlock22
+internal struct ObjectTypeRegisteredSignalBlock
 {
     long opaque;
 }

@@ -13,9 +13,9 @@ internal enum hkVdbObjectsCmdType : int
 }
 
 // Object signal subscribers, as the client raises them.
-internal unsafe delegate void ObjectsCmdReceivedHandler(hkVdbObjectsCmdType type, go* ids, int tag);
-internal unsafe delegate void ConnectivityCmdReceivedHandler(ulong fromId, go* toIds, int tag);
-internal unsafe delegate void ObjectCacheEntriesDisposedHandler(go* ids);
+internal unsafe delegate void ObjectsCmdReceivedHandler(hkVdbObjectsCmdType type, hkObjectIdArray* ids, int tag);
+internal unsafe delegate void ConnectivityCmdReceivedHandler(ulong fromId, hkObjectIdArray* toIds, int tag);
+internal unsafe delegate void ObjectCacheEntriesDisposedHandler(hkObjectIdArray* ids);
 
 internal sealed unsafe class VdbObjectHandler : NativeObject
 {
@@ -45,7 +45,7 @@ internal sealed unsafe class VdbObjectHandler : NativeObject
     internal int Count { get { return m_cached.Count; } }
     internal bool IsLive(ulong id) { return m_live.Contains(id); }
 
-    void OnObjectsCmd(hkVdbObjectsCmdType type, go* ids, int tag)
+    void OnObjectsCmd(hkVdbObjectsCmdType type, hkObjectIdArray* ids, int tag)
     {
         var a = (NativeArray*)ids;
         for (int i = 0; i < a->Size; i++)
@@ -56,7 +56,7 @@ internal sealed unsafe class VdbObjectHandler : NativeObject
         }
     }
 
-    void OnDisposed(go* ids)
+    void OnDisposed(hkObjectIdArray* ids)
     {
         var a = (NativeArray*)ids;
         for (int i = 0; i < a->Size; i++)

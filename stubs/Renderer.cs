@@ -92,8 +92,8 @@ internal unsafe delegate void WindowEventHandler(hkgWindow* window);
 
 /// <summary>
 /// hkgWindowWpf. Its block holds the gcroot-style slots of the WPF side: a weak reference to the
-/// panel (fn) at byte 8, a weak reference to the panel's HwndSource (fo) at 16, the D3DImage (fq)
-/// at 24 and the panel (fr) at 32. Its timer task raises TimerTick once per tick; its camera input
+/// panel (WeakPanelSlot) at byte 8, a weak reference to the panel's HwndSource (WeakHwndSourceSlot) at 16, the D3DImage (D3DImageSlot)
+/// at 24 and the panel (PanelSlot) at 32. Its timer task raises TimerTick once per tick; its camera input
 /// raises DragThresholdCrossed once per press when the mouse moves past the drag threshold.
 /// </summary>
 internal sealed unsafe class RenderWindow : NativeObject
@@ -385,7 +385,7 @@ internal sealed unsafe class VdbPlugin : NativeObject
         Native.RemoveReference(WidgetManager);
         Native.RemoveReference(DisplayWorld);
         Native.RemoveReference(Context);
-        Module1.bre(Window);
+        Module1.hkgWindow_removeReference(Window);
     }
 }
 
@@ -408,10 +408,10 @@ internal static unsafe partial class Hkg
     /// <summary>A WPF window with one viewport; the caller holds its one reference.</summary>
     internal static hkgWindowWpf* hkgWindowWpf_create() { return RenderWindow.Create(); }
 
-    internal static fn* hkgWindowWpf_getPanelWeakRef(hkgWindowWpf* window) { return (fn*)((byte*)window + RenderWindow.PanelWeakOffset); }
-    internal static fo* hkgWindowWpf_getHwndSourceWeakRef(hkgWindowWpf* window) { return (fo*)((byte*)window + RenderWindow.HwndSourceWeakOffset); }
-    internal static fq* hkgWindowWpf_getD3DImageRef(hkgWindowWpf* window) { return (fq*)((byte*)window + RenderWindow.D3DImageOffset); }
-    internal static fr* hkgWindowWpf_getPanelRef(hkgWindowWpf* window) { return (fr*)((byte*)window + RenderWindow.PanelOffset); }
+    internal static WeakPanelSlot* hkgWindowWpf_getPanelWeakRef(hkgWindowWpf* window) { return (WeakPanelSlot*)((byte*)window + RenderWindow.PanelWeakOffset); }
+    internal static WeakHwndSourceSlot* hkgWindowWpf_getHwndSourceWeakRef(hkgWindowWpf* window) { return (WeakHwndSourceSlot*)((byte*)window + RenderWindow.HwndSourceWeakOffset); }
+    internal static D3DImageSlot* hkgWindowWpf_getD3DImageRef(hkgWindowWpf* window) { return (D3DImageSlot*)((byte*)window + RenderWindow.D3DImageOffset); }
+    internal static PanelSlot* hkgWindowWpf_getPanelRef(hkgWindowWpf* window) { return (PanelSlot*)((byte*)window + RenderWindow.PanelOffset); }
 
     internal static void hkgWindowWpf_addTimerTask(hkgWindowWpf* window) { RenderWindow.Of((hkgWindow*)window).StartTimer(); }
     internal static void hkgWindowWpf_removeTimerTask(hkgWindowWpf* window) { RenderWindow.Of((hkgWindow*)window).StopTimer(); }
@@ -480,18 +480,18 @@ internal static unsafe partial class VdbInterop
 internal unsafe partial class Module1
 {
     /// <summary>Releases the window: drops a reference on it.</summary>
-    internal static void bre(hkgWindow* window) { Native.RemoveReference(window); }
+    internal static void hkgWindow_removeReference(hkgWindow* window) { Native.RemoveReference(window); }
 
     /// <summary>Shuts the base window down: timer, signal subscribers and viewports.</summary>
-    internal static void bqw(hkgWindow* window) { RenderWindow.Of(window).Shutdown(); }
+    internal static void hkgWindow_shutdown(hkgWindow* window) { RenderWindow.Of(window).Shutdown(); }
 
     /// <summary>Shuts the WPF part down: frees the panel, HwndSource and D3DImage slots that are set.</summary>
-    internal static void ayi(hkgWindowWpf* window)
+    internal static void hkgWindowWpf_releaseHandles(hkgWindowWpf* window)
     {
         var panelWeak = Hkg.hkgWindowWpf_getPanelWeakRef(window);
-        if (*(long*)panelWeak != 0) ReleaseHandle(panelWeak);
+        if (*(long*)panelWeak != 0) ReleasePanelWeakHandle(panelWeak);
         var hwndSourceWeak = Hkg.hkgWindowWpf_getHwndSourceWeakRef(window);
-        if (*(long*)hwndSourceWeak != 0) ReleaseHandleAlt(hwndSourceWeak);
+        if (*(long*)hwndSourceWeak != 0) ReleaseHwndSourceWeakHandle(hwndSourceWeak);
         var d3dImage = Hkg.hkgWindowWpf_getD3DImageRef(window);
         if (*(long*)d3dImage != 0) FreeD3DImageHandle(d3dImage);
         var panel = Hkg.hkgWindowWpf_getPanelRef(window);
@@ -499,7 +499,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The WPF part of a resize: the viewports take the window's size.</summary>
-    internal static void ayj(hkgWindowWpf* window, void* unused)
+    internal static void hkgWindowWpf_onResized(hkgWindowWpf* window, void* unused)
     {
         var state = RenderWindow.Of((hkgWindow*)window);
         foreach (var v in state.Viewports)
@@ -511,16 +511,16 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The panel's size changed: the window takes its size, which runs the resize callback.</summary>
-    internal static void aym(hkgWindowWpf* window)
+    internal static void hkgWindowWpf_onPanelSizeChanged(hkgWindowWpf* window)
     {
         var panel = GetPanelTarget(Hkg.hkgWindowWpf_getPanelRef(window));
         RenderWindow.Of((hkgWindow*)window).Resize((int)panel.ActualWidth, (int)panel.ActualHeight);
     }
 
-    internal static hkgVdbRenderManager* bto(long plugin) { return Hkg.hkgVdbPlugin_getRenderManager((hkgVdbPlugin*)plugin); }
-    internal static hkgVdbGeometryControl* bvp(hkgVdbRenderManager* renderManager) { return Hkg.hkgVdbRenderManager_getGeometryControl(renderManager); }
-    internal static hkgVdbWidgetManager* bqf(long plugin) { return Hkg.hkgVdbPlugin_getWidgetManager((hkgVdbPlugin*)plugin); }
-    internal static hkgVdbSelectionWidget* cah(hkgVdbWidgetManager* widgetManager) { return Hkg.hkgVdbWidgetManager_getSelectionWidget(widgetManager); }
+    internal static hkgVdbRenderManager* hkgVdbPlugin_getRenderManager(long plugin) { return Hkg.hkgVdbPlugin_getRenderManager((hkgVdbPlugin*)plugin); }
+    internal static hkgVdbGeometryControl* hkgVdbRenderManager_getGeometryControl(hkgVdbRenderManager* renderManager) { return Hkg.hkgVdbRenderManager_getGeometryControl(renderManager); }
+    internal static hkgVdbWidgetManager* hkgVdbPlugin_getWidgetManager(long plugin) { return Hkg.hkgVdbPlugin_getWidgetManager((hkgVdbPlugin*)plugin); }
+    internal static hkgVdbSelectionWidget* hkgVdbWidgetManager_getSelectionWidget(hkgVdbWidgetManager* widgetManager) { return Hkg.hkgVdbWidgetManager_getSelectionWidget(widgetManager); }
 }
 
 internal sealed unsafe partial class ServerFeed

@@ -244,7 +244,7 @@ internal sealed unsafe partial class SelectionWidgetState
     }
 
     /// <summary>Adds the ids to the set at offset; returns how many were not in it yet.</summary>
-    internal int Add(int offset, hd* ids)
+    internal int Add(int offset, hkUlongArray* ids)
     {
         var set = Read(Set(offset));
         var added = new List<ulong>();
@@ -261,7 +261,7 @@ internal sealed unsafe partial class SelectionWidgetState
     }
 
     /// <summary>Removes the ids (all of them for null) from the set at offset; returns how many were in it.</summary>
-    internal int Remove(int offset, hd* ids)
+    internal int Remove(int offset, hkUlongArray* ids)
     {
         var set = Read(Set(offset));
         var removed = new List<ulong>();
@@ -302,12 +302,12 @@ internal static unsafe partial class Hkg
     internal static sbyte* hkgVdbCameraController_getName(hkgVdbCameraController* controller) { return *(sbyte**)((byte*)controller + CameraControllerState.NameOffset); }
     internal static void hkgVdbCameraController_setEnabled(hkgVdbCameraController* controller, bool enabled) { Native.Get<CameraControllerState>(controller).Enabled = enabled; }
 
-    internal static int hkgVdbSelectionWidget_highlightObjects(hkgVdbSelectionWidget* widget, hd* ids) { return Native.Get<SelectionWidgetState>(widget).Add(SelectionWidgetState.HighlightedOffset, ids); }
+    internal static int hkgVdbSelectionWidget_highlightObjects(hkgVdbSelectionWidget* widget, hkUlongArray* ids) { return Native.Get<SelectionWidgetState>(widget).Add(SelectionWidgetState.HighlightedOffset, ids); }
     /// <summary>Removes the ids from the highlighted set; null removes all.</summary>
-    internal static int hkgVdbSelectionWidget_unhighlightObjects(hkgVdbSelectionWidget* widget, hd* ids) { return Native.Get<SelectionWidgetState>(widget).Remove(SelectionWidgetState.HighlightedOffset, ids); }
-    internal static int hkgVdbSelectionWidget_selectObjects(hkgVdbSelectionWidget* widget, hd* ids) { return Native.Get<SelectionWidgetState>(widget).Add(SelectionWidgetState.SelectedOffset, ids); }
+    internal static int hkgVdbSelectionWidget_unhighlightObjects(hkgVdbSelectionWidget* widget, hkUlongArray* ids) { return Native.Get<SelectionWidgetState>(widget).Remove(SelectionWidgetState.HighlightedOffset, ids); }
+    internal static int hkgVdbSelectionWidget_selectObjects(hkgVdbSelectionWidget* widget, hkUlongArray* ids) { return Native.Get<SelectionWidgetState>(widget).Add(SelectionWidgetState.SelectedOffset, ids); }
     /// <summary>Removes the ids from the selected set; null removes all.</summary>
-    internal static int hkgVdbSelectionWidget_deselectObjects(hkgVdbSelectionWidget* widget, hd* ids) { return Native.Get<SelectionWidgetState>(widget).Remove(SelectionWidgetState.SelectedOffset, ids); }
+    internal static int hkgVdbSelectionWidget_deselectObjects(hkgVdbSelectionWidget* widget, hkUlongArray* ids) { return Native.Get<SelectionWidgetState>(widget).Remove(SelectionWidgetState.SelectedOffset, ids); }
 
     internal static hkgVdbSelectionWidget.SelectionSet* hkgVdbSelectionChangedInfo_getAddedToSelected(hkgVdbSelectionWidget.SelectionChangedInfo* info) { return (hkgVdbSelectionWidget.SelectionSet*)((byte*)info + SelectionWidgetState.AddedToSelectedOffset); }
     internal static hkgVdbSelectionWidget.SelectionSet* hkgVdbSelectionChangedInfo_getRemovedFromSelected(hkgVdbSelectionWidget.SelectionChangedInfo* info) { return (hkgVdbSelectionWidget.SelectionSet*)((byte*)info + SelectionWidgetState.RemovedFromSelectedOffset); }

@@ -75,9 +75,9 @@ namespace Havok.Vdb
 }
 
 // Command signal subscribers, as the handlers raise them.
-internal unsafe delegate void FileReceivedSignalHandler(int tag, hkStringPtr* typeName, ct* extensions, byte* data, int size);
+internal unsafe delegate void FileReceivedSignalHandler(int tag, hkStringPtr* typeName, hkStringPtrArray* extensions, byte* data, int size);
 internal unsafe delegate void SetupInfoUpdatedSignalHandler(hkVdbClientInfo* clientInfo, hkVdbServerInfo* serverInfo, uint* capabilities);
-internal unsafe delegate void ServerSettingsUpdatedSignalHandler(ct* settings, int valid);
+internal unsafe delegate void ServerSettingsUpdatedSignalHandler(hkStringPtrArray* settings, int valid);
 internal unsafe delegate void ProcessesUpdatedSignalHandler(hkVdbProcessHandler.Change change, int tag, hkStringPtr* name, int selected);
 internal unsafe delegate void PlaybackInfoUpdatedSignalHandler(hkVdbPlaybackInfo* previous, hkVdbPlaybackInfo* target, int frameEnded);
 internal unsafe delegate void PlaybackSaveSignalHandler(hkVdbConnection* connection, int action, long startFrame, long endFrame);
@@ -99,7 +99,7 @@ internal static unsafe class SessionData
     }
 
     /// <summary>Frees an array of strings and the strings.</summary>
-    internal static void FreeStrings(ct* array)
+    internal static void FreeStrings(hkStringPtrArray* array)
     {
         var a = (NativeArray*)array;
         for (int i = 0; i < a->Size; i++) NativeString.Free((hkStringPtr*)a->Data + i);
@@ -172,8 +172,8 @@ internal sealed unsafe class VdbSetupHandler : NativeObject
 
     internal override void Destroy()
     {
-        Module1.brb((hkStringPtr*)ClientInfo);
-        Module1.brb((hkStringPtr*)ServerInfo);
+        Module1.hkStringPtr_destruct((hkStringPtr*)ClientInfo);
+        Module1.hkStringPtr_destruct((hkStringPtr*)ServerInfo);
         Native.Free(ClientInfo);
         Native.Free(ServerInfo);
         Native.Free(m_capabilities);
@@ -303,7 +303,7 @@ namespace Havok.Vdb
 internal unsafe partial class Module1
 {
     /// <summary>PlatformInfo's constructor: the platform this process runs on.</summary>
-    internal static void chs(hkVersionReporter.PlatformInfo* info)
+    internal static void hkVersionReporter_PlatformInfo_construct(hkVersionReporter.PlatformInfo* info)
     {
         var fields = (PlatformInfoFields*)info;
         fields->m_platform = NativeString.New(RuntimeInformation.RuntimeIdentifier);

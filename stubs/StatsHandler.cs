@@ -22,7 +22,7 @@ internal struct hkVdbTimerNode
     internal NativeArray m_children;
 }
 
-/// <summary>The memory statistics: an array of 56-byte entries, seen by Module1 as kr.</summary>
+/// <summary>The memory statistics: an array of 56-byte entries, seen by Module1 as hkMemoryStatisticsEntryArray.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 16)]
 internal struct hkVdbMemStats
 {
@@ -30,7 +30,7 @@ internal struct hkVdbMemStats
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 16)]
-internal struct kr
+internal struct hkMemoryStatisticsEntryArray
 {
     long opaque;
 }
@@ -182,6 +182,6 @@ namespace Havok.Vdb
 
 internal unsafe partial class Module1
 {
-    internal static int cjj(kr* stats) { return ((NativeArray*)stats)->Size; }
-    internal static hkMemorySystem.MemoryStatistics.Entry* cji(kr* stats, int i) { return (hkMemorySystem.MemoryStatistics.Entry*)((NativeArray*)stats)->Data + i; }
+    internal static int hkMemoryStatisticsEntryArray_getSize(hkMemoryStatisticsEntryArray* stats) { return ((NativeArray*)stats)->Size; }
+    internal static hkMemorySystem.MemoryStatistics.Entry* hkMemoryStatisticsEntryArray_getElement(hkMemoryStatisticsEntryArray* stats, int i) { return (hkMemorySystem.MemoryStatistics.Entry*)((NativeArray*)stats)->Data + i; }
 }

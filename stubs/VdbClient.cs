@@ -334,7 +334,7 @@ namespace Havok.Vdb
 
 internal unsafe partial class Module1
 {
-    internal static long bnr(hkVdbFrame* frame) { return Native.Get<VdbFrame>(frame).Number; }
-    internal static long bns(hkVdbFrame* frame) { return Native.Get<VdbFrame>(frame).StartTime; }
-    internal static long bnt(hkVdbFrame* frame) { return Native.Get<VdbFrame>(frame).Duration; }
+    internal static long hkVdbFrame_getFrameNumber(hkVdbFrame* frame) { return Native.Get<VdbFrame>(frame).Number; }
+    internal static long hkVdbFrame_getStartTime(hkVdbFrame* frame) { return Native.Get<VdbFrame>(frame).StartTime; }
+    internal static long hkVdbFrame_getDuration(hkVdbFrame* frame) { return Native.Get<VdbFrame>(frame).Duration; }
 }

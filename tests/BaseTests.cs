@@ -44,12 +44,12 @@ namespace Havok.Vdb.Tests
         [Fact]
         public void UlongListRoundTripKeepsHighBitsAndNullEmpties()
         {
-            var a = (hd*)Native.Alloc(16);
+            var a = (hkUlongArray*)Native.Alloc(16);
             var ids = new ulong[] { 1, 0x8000000000000001, ulong.MaxValue };
             Module1.CopyUlongListToHk(ids, a, default);
-            Assert.Equal(ids, Module1.ReadUlongList((go*)a));
+            Assert.Equal(ids, Module1.ReadUlongList((hkObjectIdArray*)a));
             Module1.CopyUlongListToHk(null, a, default);
-            Assert.Empty(Module1.ReadUlongList((go*)a));
+            Assert.Empty(Module1.ReadUlongList((hkObjectIdArray*)a));
             NativeArray.Delete(a);
         }
 
@@ -64,7 +64,7 @@ namespace Havok.Vdb.Tests
         [Fact]
         public void GCHandleSlotAllocSetGetFree()
         {
-            var s = (fs*)Native.Alloc(8);
+            var s = (ObjectSlot*)Native.Alloc(8);
             Module1.AllocObjectHandle(s);
             var target = new object();
             Module1.SetObjectTarget(s, target);
@@ -81,14 +81,14 @@ namespace Havok.Vdb.Tests
         [Fact]
         public void DeletingDestructorFreesOnlyWithBit1()
         {
-            var block = (hl*)Native.Alloc(16);
+            var block = (hkUlongArrayStorage*)Native.Alloc(16);
             ((NativeArray*)block)->Data = Native.Alloc(8);
             long frees = Native.FreeCount;
-            Assert.True(Module1.DestroyHlBlock(block, 4) == block);
+            Assert.True(Module1.DestroyUlongArrayStorage(block, 4) == block);
             Assert.True(((NativeArray*)block)->Data == null);
             Assert.Equal(frees + 1, Native.FreeCount);
-            Module1.DestroyHlBlock(block, 1 | 4);
-            Module1.DestroyHlBlock((hl*)Native.Alloc(16), 1);
+            Module1.DestroyUlongArrayStorage(block, 1 | 4);
+            Module1.DestroyUlongArrayStorage((hkUlongArrayStorage*)Native.Alloc(16), 1);
             Assert.Equal(frees + 3, Native.FreeCount);
         }
     }

@@ -59,12 +59,12 @@ namespace Havok.Vdb
                 case "Perspective Mode": VdbInterop.hkgCamera_setPerspective(camera, (bool)value); break;
                 case "Left Handed Coordinate System": VdbInterop.hkgCamera_setLeftHanded(camera, (bool)value); break;
                 case "Look Sensitivity": VdbInterop.hkgCamera_setLookSensitivity(camera, (float)value); break;
-                case "From X": *Module1.cby(VdbInterop.hkgCamera_getFrom(camera), 0) = (float)value; break;
-                case "From Y": *Module1.cby(VdbInterop.hkgCamera_getFrom(camera), 1) = (float)value; break;
-                case "From Z": *Module1.cby(VdbInterop.hkgCamera_getFrom(camera), 2) = (float)value; break;
-                case "To X": *Module1.cby(VdbInterop.hkgCamera_getTo(camera), 0) = (float)value; break;
-                case "To Y": *Module1.cby(VdbInterop.hkgCamera_getTo(camera), 1) = (float)value; break;
-                case "To Z": *Module1.cby(VdbInterop.hkgCamera_getTo(camera), 2) = (float)value; break;
+                case "From X": *Module1.hkVector4f_getWritableComponent(VdbInterop.hkgCamera_getFrom(camera), 0) = (float)value; break;
+                case "From Y": *Module1.hkVector4f_getWritableComponent(VdbInterop.hkgCamera_getFrom(camera), 1) = (float)value; break;
+                case "From Z": *Module1.hkVector4f_getWritableComponent(VdbInterop.hkgCamera_getFrom(camera), 2) = (float)value; break;
+                case "To X": *Module1.hkVector4f_getWritableComponent(VdbInterop.hkgCamera_getTo(camera), 0) = (float)value; break;
+                case "To Y": *Module1.hkVector4f_getWritableComponent(VdbInterop.hkgCamera_getTo(camera), 1) = (float)value; break;
+                case "To Z": *Module1.hkVector4f_getWritableComponent(VdbInterop.hkgCamera_getTo(camera), 2) = (float)value; break;
             }
         }
     }

@@ -13,7 +13,7 @@ internal static unsafe partial class VdbInterop
 
     internal static ClientSignaler* ClientSignaler_new(ClientSignaler* mem, Client owner, hkVdbClient* client)
     {
-        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), new WeakReference(owner));
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), new WeakReference(owner));
 
         var slots = (byte*)hkMemory_bufAlloc(8 * ClientSignalerSlots);
         *(byte**)((byte*)mem + 8) = slots;
@@ -37,6 +37,6 @@ internal static unsafe partial class VdbInterop
             Native.ReleaseSlot(slots + 8 * i);
         }
         hkMemory_bufFree(slots, 8 * ClientSignalerSlots);
-        Module1.FreeSignalerHandle((ci*)signaler);
+        Module1.FreeSignalerHandle((WeakClientSlot*)signaler);
     }
 }

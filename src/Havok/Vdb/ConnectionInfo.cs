@@ -24,7 +24,7 @@ internal unsafe partial class Module1
     /// A network connection is a Network source and a playback connection a File source; any
     /// other connection (a no-op wrapper) gives None.
     /// </summary>
-    internal static ConnectionInfo bky(hkVdbConnection* connection)
+    internal static ConnectionInfo CreateConnectionInfo(hkVdbConnection* connection)
     {
         var info = new ConnectionInfo();
         if (VdbInterop.downcast_to_hkVdbNetworkConnection(connection) != null)

@@ -38,7 +38,7 @@ internal static unsafe partial class Hkg
 {
     internal static CustomHandlerSignaler* CustomHandlerSignaler_construct(CustomHandlerSignaler* mem, CustomHandler owner, hkVdbClient* client)
     {
-        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), owner);
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
         var self = (IntPtr)mem;
         var handler = Native.Get<NativeCustomHandler>(hkVdbClient_getCustomHandler(client));
         Native.Connect((byte*)mem + 8, handler.CustomCmdReceived, new CustomCmdHandler(
@@ -55,12 +55,12 @@ internal static unsafe partial class Hkg
         args._Protocol = protocol;
         args._CustomType = customType;
         args._MemoryStream = new MemoryStream(payload, false);
-        ((CustomHandler)Module1.GetObjectTarget((fs*)e)).OnCustomCmdReceived(args);
+        ((CustomHandler)Module1.GetObjectTarget((ObjectSlot*)e)).OnCustomCmdReceived(args);
     }
 
     internal static void CustomHandlerSignaler_destruct(CustomHandlerSignaler* e)
     {
         Native.ReleaseSlot((byte*)e + 8);
-        Module1.FreeObjectHandle((fs*)e);
+        Module1.FreeObjectHandle((ObjectSlot*)e);
     }
 }

@@ -116,7 +116,7 @@ internal static unsafe partial class VdbInterop
 {
   internal static DisplayHandlerSignaler* DisplayHandlerSignaler_construct(DisplayHandlerSignaler* mem, DisplayHandler owner, hkVdbClient* client)
   {
-    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), owner);
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
     var self = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect((byte*)mem + 8, signals.DisplayOptionsUpdated, new DisplayOptionsUpdatedHandler(
@@ -132,12 +132,12 @@ internal static unsafe partial class VdbInterop
     displayOptions.UnitSize = options->m_unitSize;
     var args = new DisplayOptionsSetEventArgs();
     args._DisplayOptions = displayOptions;
-    ((DisplayHandler)Module1.GetObjectTarget((fs*)e)).OnDisplayOptionsSet(args);
+    ((DisplayHandler)Module1.GetObjectTarget((ObjectSlot*)e)).OnDisplayOptionsSet(args);
   }
 
   internal static void DisplayHandlerSignaler_destruct(DisplayHandlerSignaler* e)
   {
     Native.ReleaseSlot((byte*)e + 8);
-    Module1.FreeObjectHandle((fs*)e);
+    Module1.FreeObjectHandle((ObjectSlot*)e);
   }
 }

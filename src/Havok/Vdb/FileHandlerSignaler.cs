@@ -45,7 +45,7 @@ internal static unsafe partial class NativeMethods
 {
     internal static FileHandlerSignaler* FileHandlerSignaler_Construct(FileHandlerSignaler* mem, FileHandler owner, hkVdbClient* client)
     {
-      Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), owner);
+      Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
       var e = (IntPtr)mem;
       var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
       Native.Connect((byte*)mem + 8, signals.FileReceived, (FileReceivedSignalHandler)((tag, typeName, extensions, data, size) =>
@@ -59,13 +59,13 @@ internal static unsafe partial class NativeMethods
     internal static void FileHandlerSignaler_Dispose(FileHandlerSignaler* signaler)
     {
       Native.ReleaseSlot((byte*)signaler + 8);
-      Module1.FreeGCHandle((cj*)signaler);
+      Module1.FreeGCHandle((GCHandleSlot*)signaler);
     }
 
     /// <summary>
     /// The native buffer lives only for the signal, so the stream is over a copy of it.
     /// </summary>
-    static void FileHandlerSignaler_FileReceived(FileHandlerSignaler* signaler, int tag, hkStringPtr* typeName, ct* extensions, byte* data, int size)
+    static void FileHandlerSignaler_FileReceived(FileHandlerSignaler* signaler, int tag, hkStringPtr* typeName, hkStringPtrArray* extensions, byte* data, int size)
     {
       var bytes = new byte[size];
       Marshal.Copy((IntPtr)data, bytes, 0, size);
@@ -83,7 +83,7 @@ internal static unsafe partial class NativeMethods
     /// </summary>
     internal static T SignalerOwner<T>(void* signaler) where T : class
     {
-      return (T)Module1.GetObjectTarget((fs*)signaler);
+      return (T)Module1.GetObjectTarget((ObjectSlot*)signaler);
     }
 
     /// <summary>

@@ -18,9 +18,9 @@ namespace Havok.Vdb
     [StructLayout(LayoutKind.Sequential, Size = 88)]
     internal unsafe struct ObjectHandlerSignaler
     {
-        internal jd m_owner;                // weak reference to the ObjectHandler
-        internal jh m_disposedObjects;      // DisposedObjectRegistry
-        internal jg m_changes;              // ObjectsChangedEventArgs of the frame in progress
+        internal WeakObjectHandlerSlot m_owner;             // weak reference to the ObjectHandler
+        internal DisposedObjectRegistrySlot m_disposedObjects; // DisposedObjectRegistry
+        internal ObjectsChangedArgsSlot m_changes;          // ObjectsChangedEventArgs of the frame in progress
         internal bk.iv m_objectsCmd;
         internal bv.iy m_connectivityCmd;
         internal bu.ix m_cacheEntriesDisposed;
@@ -32,10 +32,10 @@ namespace Havok.Vdb
 
         internal static ObjectHandler GetOwner(ObjectHandlerSignaler* e)
         {
-            return Module1.GetWeakReferenceTarget((cj*)&e->m_owner).Target as ObjectHandler;
+            return Module1.GetWeakReferenceTarget((GCHandleSlot*)&e->m_owner).Target as ObjectHandler;
         }
 
-        internal static void OnObjectsCmdReceived(ObjectHandlerSignaler* e, hkVdbObjectsCmdType type, go* ids, int tag)
+        internal static void OnObjectsCmdReceived(ObjectHandlerSignaler* e, hkVdbObjectsCmdType type, hkObjectIdArray* ids, int tag)
         {
             var args = Module1.GetObjectsChangedArgs(&e->m_changes);
             var idList = Module1.ReadUlongList(ids);
@@ -53,13 +53,13 @@ namespace Havok.Vdb
             }
         }
 
-        internal static void OnConnectivityCmdReceived(ObjectHandlerSignaler* e, ulong fromId, go* toIds, int tag)
+        internal static void OnConnectivityCmdReceived(ObjectHandlerSignaler* e, ulong fromId, hkObjectIdArray* toIds, int tag)
         {
             var args = Module1.GetObjectsChangedArgs(&e->m_changes);
             args._ObjectsChangedEvents.Add(new ObjectConnectedEvent { _FromId = fromId, _ToIds = Module1.ReadUlongList(toIds), _Tag = tag });
         }
 
-        internal static void OnObjectCacheEntriesDisposed(ObjectHandlerSignaler* e, go* ids)
+        internal static void OnObjectCacheEntriesDisposed(ObjectHandlerSignaler* e, hkObjectIdArray* ids)
         {
             var args = Module1.GetObjectsChangedArgs(&e->m_changes);
             args._ObjectsChangedEvents.Add(new ObjectsDisposedEvent { _Ids = Module1.ReadUlongList(ids) });
@@ -96,9 +96,9 @@ internal static unsafe partial class VdbInterop
     internal static ObjectHandlerSignaler* ObjectHandlerSignaler_new(ObjectHandlerSignaler* mem, ObjectHandler owner, hkVdbClient* client)
     {
         var e = mem;
-        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&e->m_owner), new WeakReference(owner));
-        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&e->m_disposedObjects), new DisposedObjectRegistry());
-        Module1.AllocObjectHandle((fs*)&e->m_changes);
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&e->m_owner), new WeakReference(owner));
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&e->m_disposedObjects), new DisposedObjectRegistry());
+        Module1.AllocObjectHandle((ObjectSlot*)&e->m_changes);
         Module1.SetObjectsChangedArgs(&e->m_changes, new ObjectsChangedEventArgs());
         e->m_objectHandler = hkVdbClient_getObjectHandler(client);
 
@@ -126,9 +126,9 @@ internal static unsafe partial class VdbInterop
         Module1.ReleaseBuSlot(&e->m_cacheEntriesDisposed);
         Module1.ReleaseBvSlot(&e->m_connectivityCmd);
         Module1.ReleaseBkSlot(&e->m_objectsCmd);
-        Module1.ReleaseObjectsChangedRef((jf*)&e->m_changes);
-        Module1.ReleaseDisposedRegistryRef((je*)&e->m_disposedObjects);
-        Module1.FreeJdHandle(&e->m_owner);
+        Module1.ReleaseObjectsChangedRef((ObjectsChangedArgsSlotHolder*)&e->m_changes);
+        Module1.ReleaseDisposedRegistryRef((DisposedObjectRegistrySlotHolder*)&e->m_disposedObjects);
+        Module1.FreeWeakObjectHandlerHandle(&e->m_owner);
     }
 }
 
@@ -137,7 +137,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// A connection became active: tweakability is read again from the client's object handler.
     /// </summary>
-    internal static void bep(ObjectHandlerSignaler* signaler, hkVdbClient** client)
+    internal static void UpdateCanTweakObjects(ObjectHandlerSignaler* signaler, hkVdbClient** client)
     {
         var objectHandler = VdbInterop.hkVdbClient_getObjectHandler(*client);
         ObjectHandlerSignaler.GetOwner(signaler).SetCanTweakObjects(VdbInterop.get_tweaksUseActiveSnapshot(objectHandler) != 0);

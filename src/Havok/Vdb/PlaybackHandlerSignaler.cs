@@ -97,7 +97,7 @@ internal static unsafe partial class NativeMethods
 {
   internal static PlaybackHandlerSignaler* PlaybackHandlerSignaler_Construct(PlaybackHandlerSignaler* mem, PlaybackHandler owner, hkVdbClient* client)
   {
-    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&mem->m_owner), owner);
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->m_owner), owner);
     var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect(&mem->m_playbackInfoUpdated, signals.PlaybackInfoUpdated, (PlaybackInfoUpdatedSignalHandler)((previous, target, frameEnded) =>
@@ -111,7 +111,7 @@ internal static unsafe partial class NativeMethods
   {
     Native.ReleaseSlot(&signaler->m_playbackInfoUpdated);
     Native.ReleaseSlot(&signaler->m_playbackSave);
-    Module1.FreeGCHandle((cj*)&signaler->m_owner);
+    Module1.FreeGCHandle((GCHandleSlot*)&signaler->m_owner);
   }
 
   static void PlaybackHandlerSignaler_PlaybackInfoUpdated(PlaybackHandlerSignaler* signaler, hkVdbPlaybackInfo* previous, hkVdbPlaybackInfo* target, int frameEnded)
@@ -132,7 +132,7 @@ internal static unsafe partial class NativeMethods
   static void PlaybackHandlerSignaler_PlaybackSave(PlaybackHandlerSignaler* signaler, hkVdbConnection* connection, int action, long startFrame, long endFrame)
   {
     var args = new PlaybackSaveArgs();
-    args._Connection = Module1.bky(connection);
+    args._Connection = Module1.CreateConnectionInfo(connection);
     args._Action = (PlaybackSaveAction)action;
     args._StartFrame = startFrame;
     args._EndFrame = endFrame;

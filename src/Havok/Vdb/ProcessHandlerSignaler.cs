@@ -110,7 +110,7 @@ internal static unsafe partial class NativeMethods
 {
   internal static ProcessHandlerSignaler* ProcessHandlerSignaler_Construct(ProcessHandlerSignaler* mem, ProcessHandler owner, hkVdbClient* client)
   {
-    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&mem->m_owner), owner);
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->m_owner), owner);
     mem->m_processHandler = hkVdbClient_getProcessHandler(client);
     var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
@@ -122,7 +122,7 @@ internal static unsafe partial class NativeMethods
   internal static void ProcessHandlerSignaler_Dispose(ProcessHandlerSignaler* signaler)
   {
     Native.ReleaseSlot(&signaler->m_processesUpdated);
-    Module1.FreeGCHandle((cj*)&signaler->m_owner);
+    Module1.FreeGCHandle((GCHandleSlot*)&signaler->m_owner);
   }
 
   /// <summary>

@@ -82,7 +82,7 @@ internal static unsafe partial class Hkg
 {
     internal static ProgressReporterSignaler* ProgressReporterSignaler_construct(ProgressReporterSignaler* mem, ProgressReporter owner, hkVdbClient* client)
     {
-        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), owner);
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
         var self = (IntPtr)mem;
         var reporter = Native.Get<NativeProgressReporter>(hkVdbClient_getProgressReporter(client));
         Native.Connect((byte*)mem + 8, reporter.WorkEstimateUpdated, new WorkEstimateHandler(
@@ -95,7 +95,7 @@ internal static unsafe partial class Hkg
         var workEstimate = new WorkEstimate();
         workEstimate._Completed = estimate->m_completed;
         workEstimate._Total = estimate->m_total;
-        var owner = (ProgressReporter)Module1.GetObjectTarget((fs*)e);
+        var owner = (ProgressReporter)Module1.GetObjectTarget((ObjectSlot*)e);
         owner._WorkEstimate = workEstimate;
         var args = new WorkEstimateUpdatedEventArgs();
         args._WorkEstimate = workEstimate;
@@ -105,6 +105,6 @@ internal static unsafe partial class Hkg
     internal static void ProgressReporterSignaler_destruct(ProgressReporterSignaler* e)
     {
         Native.ReleaseSlot((byte*)e + 8);
-        Module1.FreeObjectHandle((fs*)e);
+        Module1.FreeObjectHandle((ObjectSlot*)e);
     }
 }

@@ -33,8 +33,8 @@ namespace Havok.Vdb
             var d3dImage = new D3DImage();
             Module1.SetPanelTarget(Module1.AllocPanelHandle(Hkg.hkgWindowWpf_getPanelRef(window)), host);
             Module1.SetD3DImageTarget(Module1.AllocD3DImageHandle(Hkg.hkgWindowWpf_getD3DImageRef(window)), d3dImage);
-            AllocWeakReference((cj*)Hkg.hkgWindowWpf_getPanelWeakRef(window), host);
-            AllocWeakReference((cj*)Hkg.hkgWindowWpf_getHwndSourceWeakRef(window), PresentationSource.FromVisual(host) as HwndSource);
+            AllocWeakReference((GCHandleSlot*)Hkg.hkgWindowWpf_getPanelWeakRef(window), host);
+            AllocWeakReference((GCHandleSlot*)Hkg.hkgWindowWpf_getHwndSourceWeakRef(window), PresentationSource.FromVisual(host) as HwndSource);
             Hkg.hkgWindow_setResizeCallback((hkgWindow*)window, &Module1.OnWindowResized, window);
 
             var image = new System.Windows.Controls.Image();
@@ -108,9 +108,9 @@ namespace Havok.Vdb
             m_renderCameraProperties.Reapply();
         }
 
-        static void AllocWeakReference(cj* slot, object target)
+        static void AllocWeakReference(GCHandleSlot* slot, object target)
         {
-            Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)slot), new WeakReference(target));
+            Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)slot), new WeakReference(target));
         }
 
         /// <summary>

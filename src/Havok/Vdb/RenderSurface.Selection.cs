@@ -124,7 +124,7 @@ namespace Havok.Vdb
         ///passes the ids (null for all) to a change of the selection widget and returns the count
         ///it gives; without a plugin or selection widget nothing changes and the count is 0.
         /// </summary>
-        int ChangeSelectionWidget(IList<ulong> ids, delegate*<hkgVdbSelectionWidget*, hd*, int> change)
+        int ChangeSelectionWidget(IList<ulong> ids, delegate*<hkgVdbSelectionWidget*, hkUlongArray*, int> change)
         {
             if (m_plugin == null)
             {
@@ -142,10 +142,10 @@ namespace Havok.Vdb
                 return change(selectionWidget, null);
             }
 
-            hd hkIds = default;
+            hkUlongArray hkIds = default;
             Module1.CopyUlongListToHk(ids, &hkIds, default);
             int count = change(selectionWidget, &hkIds);
-            Module1.DestroyHlBlock((hl*)&hkIds, 0);
+            Module1.DestroyUlongArrayStorage((hkUlongArrayStorage*)&hkIds, 0);
             return count;
         }
     }

@@ -10,7 +10,7 @@ internal static unsafe partial class Hkg
     internal static void RenderSurfaceSignaler_onSelectionChanged(RenderSurfaceSignaler* signaler, hkgVdbSelectionWidget* widget, hkgVdbSelectionWidget.SelectionChangedInfo* info)
     {
         var surface = Module1.GetRenderSurfaceTarget(&signaler->surface);
-        Havok.Vdb.d.__l6.gp plugin = default;
+        Havok.Vdb.ReadRenderObjects.__l6.RenderObjectPairClosure plugin = default;
         *(long*)&plugin = (long)surface.GetHkgPlugin();
 
         var args = new SelectionChangedEventArgs();
@@ -23,12 +23,12 @@ internal static unsafe partial class Hkg
         surface.OnSelectionChanged(args);
     }
 
-    static IDictionary<ulong, RenderObject> ReadRenderObjects(Havok.Vdb.d.__l6.gp* plugin, hkgVdbSelectionWidget.SelectionSet* ids)
+    static IDictionary<ulong, RenderObject> ReadRenderObjects(Havok.Vdb.ReadRenderObjects.__l6.RenderObjectPairClosure* plugin, hkgVdbSelectionWidget.SelectionSet* ids)
     {
         var renderObjects = new Dictionary<ulong, RenderObject>();
-        for (int i = 0; i < Module1.byh((hg*)ids); i++)
+        for (int i = 0; i < Module1.hkUlongArrayBase_getSize((hkUlongArrayBase*)ids); i++)
         {
-            var pair = Module1.CreateRenderObjectPair(plugin, Module1.byk((hg*)ids, i), null);
+            var pair = Module1.CreateRenderObjectPair(plugin, Module1.hkUlongArrayBase_getElement((hkUlongArrayBase*)ids, i), null);
             renderObjects[pair.Item1] = pair.Item2;
         }
 

@@ -5,7 +5,7 @@ using Havok.Vdb;
 namespace Havok.Vdb
 {
     /// <summary>
-    /// A RenderSurfaceSignaler holds a GCHandle to its RenderSurface (what Module1's fu functions
+    /// A RenderSurfaceSignaler holds a GCHandle to its RenderSurface (what Module1's RenderSurfaceSlot functions
     /// read), then one subscription slot per renderer signal it forwards: the window's timer tick
     /// (one frame), its camera input's drag threshold, the selection widget's changes and the
     /// cameras the camera control adds.
@@ -13,7 +13,7 @@ namespace Havok.Vdb
     [StructLayout(LayoutKind.Sequential)]
     internal struct RenderSurfaceSignaler
     {
-        internal fu surface;
+        internal RenderSurfaceSlot surface;
         internal long frameSlot;
         internal long dragSlot;
         internal long selectionSlot;
@@ -25,7 +25,7 @@ internal static unsafe partial class Hkg
 {
     internal static RenderSurfaceSignaler* RenderSurfaceSignaler_construct(RenderSurfaceSignaler* mem, RenderSurface owner, hkgVdbPlugin* plugin)
     {
-        Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&mem->surface), owner);
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->surface), owner);
 
         var e = (IntPtr)mem;
         var window = RenderWindow.Of(hkgVdbPlugin_getWindow(plugin));

@@ -81,7 +81,7 @@ internal static unsafe partial class NativeMethods
 {
   internal static SetupHandlerSignaler* SetupHandlerSignaler_Construct(SetupHandlerSignaler* mem, SetupHandler owner, hkVdbClient* client)
   {
-    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)&mem->m_owner), owner);
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->m_owner), owner);
     var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect(&mem->m_setupInfoUpdated, signals.SetupInfoUpdated, (SetupInfoUpdatedSignalHandler)((clientInfo, serverInfo, capabilities) =>
@@ -95,7 +95,7 @@ internal static unsafe partial class NativeMethods
   {
     Native.ReleaseSlot(&signaler->m_setupInfoUpdated);
     Native.ReleaseSlot(&signaler->m_serverSettingsUpdated);
-    Module1.FreeGCHandle((cj*)&signaler->m_owner);
+    Module1.FreeGCHandle((GCHandleSlot*)&signaler->m_owner);
   }
 
   /// <summary>
@@ -119,7 +119,7 @@ internal static unsafe partial class NativeMethods
   /// Settings that the server reports as not valid raise nothing. The settings object is the list
   /// of the server's setting entries.
   /// </summary>
-  static void SetupHandlerSignaler_ServerSettingsUpdated(SetupHandlerSignaler* signaler, ct* settings, int valid)
+  static void SetupHandlerSignaler_ServerSettingsUpdated(SetupHandlerSignaler* signaler, hkStringPtrArray* settings, int valid)
   {
     if (valid == 0)
     {

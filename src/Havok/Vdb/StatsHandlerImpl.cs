@@ -331,7 +331,7 @@ internal static unsafe partial class NativeMethods
 {
   internal static StatsHandlerSignaler* StatsHandlerSignaler_Construct(StatsHandlerSignaler* mem, StatsHandler owner, hkVdbClient* client)
   {
-    Module1.SetObjectTarget(Module1.AllocObjectHandle((fs*)mem), owner);
+    Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
     var state = VdbClientState.Of(client);
     var signals = CmdSignals.Of(state.Signals);
     var slots = (byte*)mem;
@@ -349,7 +349,7 @@ internal static unsafe partial class NativeMethods
     Native.ReleaseSlot(slots + 24);
     Native.ReleaseSlot(slots + 16);
     Native.ReleaseSlot(slots + 8);
-    Module1.FreeGCHandle((cj*)signaler);
+    Module1.FreeGCHandle((GCHandleSlot*)signaler);
   }
 
   /// <summary>

@@ -66,7 +66,7 @@ namespace Havok.Vdb
     }
 
     /// <summary>
-    /// Held in the object handler signaler's jh slot; nothing reads it, so it holds nothing.
+    /// Held in the object handler signaler's DisposedObjectRegistrySlot; nothing reads it, so it holds nothing.
     /// </summary>
     internal sealed class DisposedObjectRegistry
     {
