@@ -30,7 +30,7 @@ internal unsafe partial class Module1
     /// Frame number, start time and duration are copied into the args only when FrameCompleted has
     /// listeners, so frames nobody observes cost no allocation.
     /// </summary>
-    internal static unsafe void RaiseFrameCompleted(ClientSignaler* e, hkVdbCmdSignalContext* context, hkVdbFrame* f, hkVdbCmd* cmd)
+    internal static unsafe void RaiseFrameCompleted(ClientSignaler* e, hkVdbCmdSignalContext* context, hkVdbFrame* frame, hkVdbCmd* cmd)
     {
         unsafe
         {
@@ -38,19 +38,19 @@ internal unsafe partial class Module1
             // the result is dereferenced here with no null check.
             if ((GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client).FrameCompleted.HasListeners)
             {
-                var cmdArgs = new FrameCompletedEventArgs();
-                cmdArgs._FrameNumber = hkVdbFrame_getFrameNumber(f);
-                cmdArgs._StartTime = hkVdbFrame_getStartTime(f);
-                cmdArgs._Duration = hkVdbFrame_getDuration(f);
+                var args = new FrameCompletedEventArgs();
+                args._FrameNumber = hkVdbFrame_getFrameNumber(frame);
+                args._StartTime = hkVdbFrame_getStartTime(frame);
+                args._Duration = hkVdbFrame_getDuration(frame);
                 // The weak target is read a second time rather than reused, so it can differ from
                 // the instance tested above if a collection runs in between.
                 var target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
-                target.FrameCompleted.raise_Event(target, cmdArgs);
+                target.FrameCompleted.raise_Event(target, args);
             }
         }
     }
 
-    internal static unsafe void RaiseConnecting(ClientSignaler* e, hkVdbClient* client, hkVdbConnectionUse.Enum use, hkVdbConnection* connection, hkVdbSignalResult* __unnamed003)
+    internal static unsafe void RaiseConnecting(ClientSignaler* e, hkVdbClient* client, hkVdbConnectionUse.Enum use, hkVdbConnection* connection, hkVdbSignalResult* result)
     {
         unsafe
         {
@@ -61,9 +61,9 @@ internal unsafe partial class Module1
                 Client target;
                 // ConnectionInfo is built before the target is looked up, so the event args exist
                 // even if the weak target turns out to be gone.
-                ConnectionInfo cmdArgs = CreateConnectionInfo(connection);
+                ConnectionInfo info = CreateConnectionInfo(connection);
                 target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
-                target.Connecting.raise_Event(target, cmdArgs);
+                target.Connecting.raise_Event(target, info);
             }
         }
     }
@@ -75,23 +75,23 @@ internal unsafe partial class Module1
             if (use == hkVdbConnectionUse.Enum.ACTIVE)
             {
                 Client target;
-                ConnectionInfo cmdArgs = CreateConnectionInfo(connection);
+                ConnectionInfo info = CreateConnectionInfo(connection);
                 target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
-                target.Connected.raise_Event(target, cmdArgs);
+                target.Connected.raise_Event(target, info);
             }
         }
     }
 
-    internal static unsafe void RaiseDisconnecting(ClientSignaler* e, hkVdbClient* client, hkVdbConnectionUse.Enum use, hkVdbConnection* connection, hkVdbSignalResult* __unnamed003)
+    internal static unsafe void RaiseDisconnecting(ClientSignaler* e, hkVdbClient* client, hkVdbConnectionUse.Enum use, hkVdbConnection* connection, hkVdbSignalResult* result)
     {
         unsafe
         {
             if (use == hkVdbConnectionUse.Enum.ACTIVE)
             {
                 Client target;
-                ConnectionInfo cmdArgs = CreateConnectionInfo(connection);
+                ConnectionInfo info = CreateConnectionInfo(connection);
                 target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
-                target.Disconnecting.raise_Event(target, cmdArgs);
+                target.Disconnecting.raise_Event(target, info);
             }
         }
     }
@@ -103,9 +103,9 @@ internal unsafe partial class Module1
             if (use == hkVdbConnectionUse.Enum.ACTIVE)
             {
                 Client target;
-                ConnectionInfo cmdArgs = CreateConnectionInfo(connection);
+                ConnectionInfo info = CreateConnectionInfo(connection);
                 target = GetWeakReferenceTarget((GCHandleSlot*)e).Target as Client;
-                target.Disconnected.raise_Event(target, cmdArgs);
+                target.Disconnected.raise_Event(target, info);
             }
         }
     }
@@ -157,16 +157,16 @@ internal unsafe partial class Module1
     /// memory after destruction, and bit 4 picks the array delete path. The object size is 40
     /// bytes.
     /// </summary>
-    internal static unsafe void* DestroyCmdBlock(hkVdbCmdBlock* e, uint A_0)
+    internal static unsafe void* DestroyCmdBlock(hkVdbCmdBlock* e, uint flags)
     {
         unsafe
         {
             hkVdbCmdBlock_destruct(e);
             // With bit 1 clear only the destructor runs and the storage stays with the caller, for
             // example for stack or embedded objects.
-            if ((A_0 & 1u) != 0)
+            if ((flags & 1u) != 0)
             {
-                if ((A_0 & 4u) == 0)
+                if ((flags & 4u) == 0)
                 {
                     hkVdbCmdBlock_free((void*)e, 40);
                 }
@@ -256,7 +256,7 @@ internal unsafe partial class Module1
     /// The native resize callback's userContext must be the hkgWindowWpf that registered it; width
     /// and height are not used here.
     /// </summary>
-    internal static unsafe void OnWindowResized(hkgWindow* w, uint width, uint height, void* userContext)
+    internal static unsafe void OnWindowResized(hkgWindow* window, uint width, uint height, void* userContext)
     {
         unsafe
         {
@@ -351,11 +351,11 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static unsafe void OnSizeChanged(hkgWindowWpf* f, object sender, SizeChangedEventArgs e)
+    internal static unsafe void OnSizeChanged(hkgWindowWpf* window, object sender, SizeChangedEventArgs e)
     {
         unsafe
         {
-            hkgWindowWpf_onPanelSizeChanged(f);
+            hkgWindowWpf_onPanelSizeChanged(window);
         }
     }
 
@@ -788,14 +788,14 @@ internal unsafe partial class Module1
     /// <summary>
     /// Same deleting-destructor flag convention as DestroyCmdBlock, for a 64-byte transform.
     /// </summary>
-    internal static unsafe void* DestroyTransform(hkTransformf* e, uint A_0)
+    internal static unsafe void* DestroyTransform(hkTransformf* e, uint flags)
     {
         unsafe
         {
             hkTransformf_destruct(e);
-            if ((A_0 & 1u) != 0)
+            if ((flags & 1u) != 0)
             {
-                if ((A_0 & 4u) == 0)
+                if ((flags & 4u) == 0)
                 {
                     hkTransformf_free((void*)e, 64);
                 }
@@ -812,14 +812,14 @@ internal unsafe partial class Module1
     /// The key is copied into both the tuple and the RenderObjectImpl; -1 is passed as the last
     /// constructor argument.
     /// </summary>
-    internal static unsafe Tuple<ulong, RenderObject> CreateRenderObjectPair(Havok.Vdb.ReadRenderObjects.__l6.RenderObjectPairClosure* e, ulong* key, gw* val)
+    internal static unsafe Tuple<ulong, RenderObject> CreateRenderObjectPair(Havok.Vdb.ReadRenderObjects.__l6.RenderObjectPairClosure* plugin, ulong* key, gw* val)
     {
         unsafe
         {
-            var rep = hkgVdbRenderManager_getGeometryControl(hkgVdbPlugin_getRenderManager(*(long*)e));
-            var sel = hkgVdbWidgetManager_getSelectionWidget(hkgVdbPlugin_getWidgetManager(*(long*)e));
-            var res = new RenderObjectImpl(rep, sel, *key, -1);
-            return Tuple.Create(*key, (RenderObject)res);
+            var geometryControl = hkgVdbRenderManager_getGeometryControl(hkgVdbPlugin_getRenderManager(*(long*)plugin));
+            var selectionWidget = hkgVdbWidgetManager_getSelectionWidget(hkgVdbPlugin_getWidgetManager(*(long*)plugin));
+            var renderObject = new RenderObjectImpl(geometryControl, selectionWidget, *key, -1);
+            return Tuple.Create(*key, (RenderObject)renderObject);
         }
     }
 
@@ -1003,14 +1003,14 @@ internal unsafe partial class Module1
     /// Same deleting-destructor flag convention, for a 352-byte signal set; the signals are
     /// destroyed before any storage is freed.
     /// </summary>
-    internal static unsafe void* DestroyCmdSignals(hkVdbCmdSignals* e, uint A_0)
+    internal static unsafe void* DestroyCmdSignals(hkVdbCmdSignals* e, uint flags)
     {
         unsafe
         {
             hkVdbCmdSignals_destruct(e);
-            if ((A_0 & 1u) != 0)
+            if ((flags & 1u) != 0)
             {
-                if ((A_0 & 4u) == 0)
+                if ((flags & 4u) == 0)
                 {
                     hkVdbCmdSignals_free((void*)e, 352);
                 }
@@ -1055,13 +1055,13 @@ internal unsafe partial class Module1
     /// <summary>
     /// Same deleting-destructor flag convention, for a 16-byte block.
     /// </summary>
-    internal static unsafe void* DestroyUlongArrayStorage(hkUlongArrayStorage* e, uint A_0)
+    internal static unsafe void* DestroyUlongArrayStorage(hkUlongArrayStorage* e, uint flags)
     {
         {
             hkUlongArrayStorage_destruct(e);
-            if ((A_0 & 1u) != 0)
+            if ((flags & 1u) != 0)
             {
-                if ((A_0 & 4u) == 0)
+                if ((flags & 4u) == 0)
                 {
                     hkUlongArrayStorage_free((void*)e, 16);
                 }
@@ -1333,14 +1333,14 @@ internal unsafe partial class Module1
         unsafe
         {
             var sz = hkObjectIdArray_getSize(hkarray);
-            IList<ulong> clivec = new List<ulong>(sz);
+            IList<ulong> ids = new List<ulong>(sz);
             for (int j = 0; j < hkObjectIdArray_getSize(hkarray); ++j)
             {
                 ulong* ul = hkObjectIdArray_getElement(hkarray, j);
-                clivec.Add((ulong)*ul);
+                ids.Add(*ul);
             }
 
-            return clivec;
+            return ids;
         }
     }
 
@@ -1495,13 +1495,13 @@ internal unsafe partial class Module1
     /// The string member is released first; after that, the same deleting-destructor flags apply to
     /// a 56-byte entry.
     /// </summary>
-    internal static unsafe void* DestroyMemoryStatisticsEntry(hkMemorySystem.MemoryStatistics.Entry* e, uint A_0)
+    internal static unsafe void* DestroyMemoryStatisticsEntry(hkMemorySystem.MemoryStatistics.Entry* e, uint flags)
     {
         {
             hkStringPtr_destruct((hkStringPtr*)e);
-            if ((A_0 & 1u) != 0)
+            if ((flags & 1u) != 0)
             {
-                if ((A_0 & 4u) == 0)
+                if ((flags & 4u) == 0)
                 {
                     hkMemorySystem_MemoryStatistics_Entry_free((void*)e, 56);
                 }
@@ -1514,13 +1514,13 @@ internal unsafe partial class Module1
         return (void*)e;
     }
 
-    internal static unsafe void FillMemoryChildren(StatsHandler target, MemStatsReceivedEventArgs dst, hkVdbMemStats* stats)
+    internal static unsafe void FillMemoryChildren(StatsHandler owner, MemStatsReceivedEventArgs args, hkVdbMemStats* stats)
     {
         // _Children is created only when there is at least one child, so with no children it keeps
         // its previous value, which may be null.
         if (hkMemoryStatisticsEntryArray_getSize((hkMemoryStatisticsEntryArray*)stats) > 0)
-            dst._Children = new List<IMemoryNode>();
+            args._Children = new List<IMemoryNode>();
         for (int i = 0; i < hkMemoryStatisticsEntryArray_getSize((hkMemoryStatisticsEntryArray*)stats); ++i)
-            dst._Children.Add(new MemoryNode(target, hkMemoryStatisticsEntryArray_getElement((hkMemoryStatisticsEntryArray*)stats, i)));
+            args._Children.Add(new MemoryNode(owner, hkMemoryStatisticsEntryArray_getElement((hkMemoryStatisticsEntryArray*)stats, i)));
     }
 }

@@ -6,8 +6,8 @@ internal static unsafe partial class VdbInterop
     /// <summary>
     /// The native default colour, packed ARGB: opaque white.
     /// </summary>
-    internal static uint _clr = 0xFFFFFFFFu;
+    internal static uint DefaultColor = 0xFFFFFFFFu;
 
-    internal static Color ReadColorCopy(uint hkcolor) { return Module1.ReadColor(hkcolor); }
+    internal static Color ReadColor(uint hkcolor) { return Module1.ReadColor(hkcolor); }
     internal static Vector ReadVector(hkVector4f* hkvec) { return Module1.ReadVector(hkvec); }
 }

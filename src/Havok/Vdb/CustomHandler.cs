@@ -12,7 +12,7 @@ namespace Havok.Vdb
         /// client's custom handler and the VdbSystem reference. The signaler goes first: its
         /// subscription sits on the custom handler, which the last reference frees.
         /// </summary>
-        private void AssertDisposed_Free()
+        private void DisposeImpl()
         {
             if (m_signaler != null)
             {

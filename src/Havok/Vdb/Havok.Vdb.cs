@@ -226,11 +226,11 @@ namespace Havok.Vdb
                 // Setting an equal color does nothing and raises no PropertyChanged.
                 if (_Color != value)
                 {
-                    var prev_Color_Value = _Color;
+                    var previousColor = _Color;
                     // If a PropertyChanged handler throws, the previous color is restored and the
                     // exception is swallowed, so a failed notification leaves the value unchanged.
                     try { _Color = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Color")); }
-                    catch (System.Exception) { _Color = prev_Color_Value; }
+                    catch (System.Exception) { _Color = previousColor; }
                 }
             }
         }
@@ -239,8 +239,8 @@ namespace Havok.Vdb
         {
             _Object = vdbObject;
 
-            // Every new watch starts from a copy of the shared _clr color.
-            _Color = VdbInterop.ReadColorCopy(VdbInterop._clr);
+            // Every new watch starts from a copy of the shared default color.
+            _Color = VdbInterop.ReadColor(VdbInterop.DefaultColor);
         }
     }
 }

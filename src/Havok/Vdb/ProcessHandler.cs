@@ -68,7 +68,7 @@ public sealed class ProcessSelectionChangedEventArgs : ProcessEventArgs
 }
 
 /// <summary>
-/// ProcessInfo provides basic information about the current process that is being monitored.
+/// Process provides basic information about the current process that is being monitored.
 /// NOTE: There may be events in the process that we know about before we know about the process itself.
 /// </summary>
 public sealed class Process

@@ -57,7 +57,7 @@ namespace Havok.Vdb
             Hkg.hkReferencedObject_addReference((hkReferencedObject*)m_progressReporter);
         }
 
-        private void AssertDisposed_Free()
+        private void DisposeImpl()
         {
             if (m_signaler != null)
             {

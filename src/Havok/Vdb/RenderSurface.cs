@@ -32,7 +32,7 @@ namespace Havok.Vdb
 
         public readonly CameraInputDragThresholdCrossedEventSource CameraInputDragThresholdCrossed;
 
-        internal void OnCameraInputDragThresholdCrossedEventHandler()
+        internal void OnCameraInputDragThresholdCrossed()
         {
             CameraInputDragThresholdCrossed.raise_Event(this);
         }
@@ -109,22 +109,22 @@ namespace Havok.Vdb
 
             m_client = client;
 
-            // Every surface holds one reference on the shared VdbSystem. AssertDisposed_Free
+            // Every surface holds one reference on the shared VdbSystem. DisposeImpl
             // releases it, so each constructed surface must be disposed exactly once to keep the
             // count balanced.
             Hkg.VdbSystem_addReference(Hkg.VdbSystem_get());
         }
 
-        void AssertDisposedThenFree()
+        void Destroy()
         {
             // Disposal must happen on the thread VdbSystem expects, so the check comes before any
             // native cleanup.
             Hkg.VdbSystem_checkThread(Hkg.VdbSystem_get());
             CleanupHkgRenderSurface();
-            AssertDisposed_Free();
+            DisposeImpl();
         }
 
-        void AssertDisposed_Free()
+        void DisposeImpl()
         {
             Hkg.VdbSystem_checkThread(Hkg.VdbSystem_get());
             CleanupHkgRenderSurface();
@@ -919,7 +919,7 @@ namespace Havok.Vdb
             [MarshalAs(UnmanagedType.U1)] bool
             disposing
         )
-        { if (disposing) { AssertDisposedThenFree(); } else { AssertDisposed_Free(); } }
+        { if (disposing) { Destroy(); } else { DisposeImpl(); } }
 
         public void Dispose()
         {
@@ -982,16 +982,16 @@ namespace Havok.Vdb
         public float StartNotifyCooldown { get { return m_startNotifyCooldown; } set { m_startNotifyCooldown = value; Hkg.hkVdbProgressReporter_setStartNotifyCooldown(m_progressReporter, value); } }
         public float NotifyFrequency { get { return m_notifyFrequency; } set { m_notifyFrequency = value; Hkg.hkVdbProgressReporter_setNotifyFrequency(m_progressReporter, value); } }
 
-        #region plugin
+        #region progress
 
         ProgressReporterSignaler* m_signaler;
         hkVdbProgressReporter* m_progressReporter;
 
         #endregion
 
-        private void AssertDisposedThenFree()
+        private void Destroy()
         {            
-            AssertDisposed_Free();
+            DisposeImpl();
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -1000,7 +1000,7 @@ namespace Havok.Vdb
             [MarshalAs(UnmanagedType.U1)] bool
             disposing
         )
-        { if (disposing) { AssertDisposed_Free(); } else { AssertDisposed_Free(); } }
+        { if (disposing) { DisposeImpl(); } else { DisposeImpl(); } }
 
         public void Dispose()
         {
@@ -1009,7 +1009,7 @@ namespace Havok.Vdb
         }
     }
     
-    #region cxx
+    #region custom and file commands
 
     public sealed class CustomCmdReceivedArgs
     {
@@ -1095,9 +1095,9 @@ namespace Havok.Vdb
             Hkg.hkReferencedObject_addReference((hkReferencedObject*)m_customHandler);
         }
 
-        private void AssertDisposedThenFree()
+        private void Destroy()
         {            
-            AssertDisposed_Free();
+            DisposeImpl();
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -1106,7 +1106,7 @@ namespace Havok.Vdb
             [MarshalAs(UnmanagedType.U1)] bool
             disposing
         )
-        { if (disposing) { AssertDisposed_Free(); } else { AssertDisposed_Free(); } }
+        { if (disposing) { DisposeImpl(); } else { DisposeImpl(); } }
 
         public void Dispose()
         {
@@ -1139,5 +1139,5 @@ namespace Havok.Vdb
         public Stream MemoryStream { get { return _MemoryStream; } }
     }
 
-    #endregion //cxx
+    #endregion //custom and file commands
 }
