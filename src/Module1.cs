@@ -168,17 +168,17 @@ internal unsafe partial class Module1
             {
                 if ((flags & 4u) == 0)
                 {
-                    hkVdbCmdBlock_free((void*)e, 40);
+                    hkVdbCmdBlock_free(e, 40);
                 }
                 else
                 {
-                    delete((void*)e, 40);
+                    delete(e, 40);
                 }
             }
         }
         // The pointer is returned even after it is freed, so callers must not dereference it when
         // bit 1 was set.
-        return (void*)e;
+        return e;
     }
 
     internal static unsafe void ReleaseSlot(ce.cf* e)
@@ -580,7 +580,7 @@ internal unsafe partial class Module1
         {
             IntPtr __h = new System.IntPtr(*(long*)e);
             System.Runtime.InteropServices.GCHandle __handle = (System.Runtime.InteropServices.GCHandle)__h;
-            __handle.Target = (object)t;
+            __handle.Target = t;
             return e;
         }
     }
@@ -593,7 +593,7 @@ internal unsafe partial class Module1
         {
             IntPtr __h = new System.IntPtr(*(long*)e);
             System.Runtime.InteropServices.GCHandle __handle = (System.Runtime.InteropServices.GCHandle)__h;
-            __handle.Target = (object)t;
+            __handle.Target = t;
             return e;
         }
     }
@@ -624,7 +624,7 @@ internal unsafe partial class Module1
         {
             IntPtr __h = new System.IntPtr(*(long*)e);
             System.Runtime.InteropServices.GCHandle __handle = (System.Runtime.InteropServices.GCHandle)__h;
-            __handle.Target = (object)t;
+            __handle.Target = t;
             return e;
         }
     }
@@ -689,11 +689,10 @@ internal unsafe partial class Module1
             float y;
             float z;
             float w;
-            var hkstorage = hkvec;
-            w = *hkVector4f_getComponent(hkstorage, 3);
-            z = *hkVector4f_getComponent(hkstorage, 2);
-            y = *hkVector4f_getComponent(hkstorage, 1);
-            x = *hkVector4f_getComponent(hkstorage, 0);
+            w = *hkVector4f_getComponent(hkvec, 3);
+            z = *hkVector4f_getComponent(hkvec, 2);
+            y = *hkVector4f_getComponent(hkvec, 1);
+            x = *hkVector4f_getComponent(hkvec, 0);
             var cliResult = new Vector();
             cliResult.X = x;
             cliResult.Y = y;
@@ -797,15 +796,15 @@ internal unsafe partial class Module1
             {
                 if ((flags & 4u) == 0)
                 {
-                    hkTransformf_free((void*)e, 64);
+                    hkTransformf_free(e, 64);
                 }
                 else
                 {
-                    delete((void*)e, 64);
+                    delete(e, 64);
                 }
             }
         }
-        return (void*)e;
+        return e;
     }
 
     /// <summary>
@@ -1012,15 +1011,15 @@ internal unsafe partial class Module1
             {
                 if ((flags & 4u) == 0)
                 {
-                    hkVdbCmdSignals_free((void*)e, 352);
+                    hkVdbCmdSignals_free(e, 352);
                 }
                 else
                 {
-                    delete((void*)e, 352);
+                    delete(e, 352);
                 }
             }
         }
-        return (void*)e;
+        return e;
     }
 
     /// <summary>
@@ -1030,7 +1029,7 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            var sz = (cliarray != null) ? (int)cliarray.Count : 0;
+            var sz = (cliarray != null) ? cliarray.Count : 0;
             hkUlongArray_setSize(hkarray, sz);
             // The loop bound is the native array's count after resizing, not the managed count, so
             // the two must match or indexing goes past the list.
@@ -1063,15 +1062,15 @@ internal unsafe partial class Module1
             {
                 if ((flags & 4u) == 0)
                 {
-                    hkUlongArrayStorage_free((void*)e, 16);
+                    hkUlongArrayStorage_free(e, 16);
                 }
                 else
                 {
-                    delete((void*)e, 16);
+                    delete(e, 16);
                 }
             }
         }
-        return (void*)e;
+        return e;
     }
 
     internal static unsafe void FreeHvHandle(hv* e)
@@ -1098,11 +1097,10 @@ internal unsafe partial class Module1
             float y;
             float z;
             float w;
-            var hkstorage = hkvec;
-            w = *hkVector4f_getComponent(hkstorage, 3);
-            z = *hkVector4f_getComponent(hkstorage, 2);
-            y = *hkVector4f_getComponent(hkstorage, 1);
-            x = *hkVector4f_getComponent(hkstorage, 0);
+            w = *hkVector4f_getComponent(hkvec, 3);
+            z = *hkVector4f_getComponent(hkvec, 2);
+            y = *hkVector4f_getComponent(hkvec, 1);
+            x = *hkVector4f_getComponent(hkvec, 0);
             var cliResult = new Vector();
             cliResult.X = x;
             cliResult.Y = y;
@@ -1310,7 +1308,7 @@ internal unsafe partial class Module1
         {
             IntPtr __h = new System.IntPtr(*(long*)e);
             System.Runtime.InteropServices.GCHandle __handle = (System.Runtime.InteropServices.GCHandle)__h;
-            __handle.Target = (object)t;
+            __handle.Target = t;
             return e;
         }
     }
@@ -1503,15 +1501,15 @@ internal unsafe partial class Module1
             {
                 if ((flags & 4u) == 0)
                 {
-                    hkMemorySystem_MemoryStatistics_Entry_free((void*)e, 56);
+                    hkMemorySystem_MemoryStatistics_Entry_free(e, 56);
                 }
                 else
                 {
-                    delete((void*)e, 56);
+                    delete(e, 56);
                 }
             }
         }
-        return (void*)e;
+        return e;
     }
 
     internal static unsafe void FillMemoryChildren(StatsHandler owner, MemStatsReceivedEventArgs args, hkVdbMemStats* stats)

@@ -18,13 +18,12 @@ internal static unsafe partial class VdbInterop
         var slots = (byte*)hkMemory_bufAlloc(8 * ClientSignalerSlots);
         *(byte**)((byte*)mem + 8) = slots;
 
-        var e = (IntPtr)mem;
         var state = VdbClientState.Of(client);
-        Native.Connect(slots, state.Connecting, (ConnectionChangingHandler)((c, use, connection, result) => Module1.RaiseConnecting((ClientSignaler*)e, c, use, connection, result)));
-        Native.Connect(slots + 8, state.Connected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseConnected((ClientSignaler*)e, c, use, connection)));
-        Native.Connect(slots + 16, state.Disconnecting, (ConnectionChangingHandler)((c, use, connection, result) => Module1.RaiseDisconnecting((ClientSignaler*)e, c, use, connection, result)));
-        Native.Connect(slots + 24, state.Disconnected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseDisconnected((ClientSignaler*)e, c, use, connection)));
-        Native.Connect(slots + 32, state.FrameCompleted, (FrameCompletedHandler)((context, frame, cmd) => Module1.RaiseFrameCompleted((ClientSignaler*)e, context, frame, cmd)));
+        Native.Connect(slots, state.Connecting, (ConnectionChangingHandler)((c, use, connection, result) => Module1.RaiseConnecting(mem, c, use, connection, result)));
+        Native.Connect(slots + 8, state.Connected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseConnected(mem, c, use, connection)));
+        Native.Connect(slots + 16, state.Disconnecting, (ConnectionChangingHandler)((c, use, connection, result) => Module1.RaiseDisconnecting(mem, c, use, connection, result)));
+        Native.Connect(slots + 24, state.Disconnected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseDisconnected(mem, c, use, connection)));
+        Native.Connect(slots + 32, state.FrameCompleted, (FrameCompletedHandler)((context, frame, cmd) => Module1.RaiseFrameCompleted(mem, context, frame, cmd)));
         return mem;
     }
 

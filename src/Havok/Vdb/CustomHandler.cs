@@ -39,14 +39,13 @@ internal static unsafe partial class Hkg
     internal static CustomHandlerSignaler* CustomHandlerSignaler_construct(CustomHandlerSignaler* mem, CustomHandler owner, hkVdbClient* client)
     {
         Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
-        var self = (IntPtr)mem;
         var handler = Native.Get<NativeCustomHandler>(hkVdbClient_getCustomHandler(client));
         Native.Connect((byte*)mem + 8, handler.CustomCmdReceived, new CustomCmdHandler(
-            (protocol, customType, data, size) => CustomHandlerSignaler_customCmdReceived((CustomHandlerSignaler*)self, protocol, customType, data, size)));
+            (protocol, customType, data, size) => CustomHandlerSignaler_customCmdReceived(mem, protocol, customType, data, size)));
         return mem;
     }
 
-    internal static void CustomHandlerSignaler_customCmdReceived(CustomHandlerSignaler* e, int protocol, ushort customType, byte* data, int size)
+    internal static void CustomHandlerSignaler_customCmdReceived(CustomHandlerSignaler* signaler, int protocol, ushort customType, byte* data, int size)
     {
         // The payload is copied: the native buffer lives only for the signal.
         var payload = new byte[size];
@@ -55,12 +54,12 @@ internal static unsafe partial class Hkg
         args._Protocol = protocol;
         args._CustomType = customType;
         args._MemoryStream = new MemoryStream(payload, false);
-        ((CustomHandler)Module1.GetObjectTarget((ObjectSlot*)e)).OnCustomCmdReceived(args);
+        ((CustomHandler)Module1.GetObjectTarget((ObjectSlot*)signaler)).OnCustomCmdReceived(args);
     }
 
-    internal static void CustomHandlerSignaler_destruct(CustomHandlerSignaler* e)
+    internal static void CustomHandlerSignaler_destruct(CustomHandlerSignaler* signaler)
     {
-        Native.ReleaseSlot((byte*)e + 8);
-        Module1.FreeObjectHandle((ObjectSlot*)e);
+        Native.ReleaseSlot((byte*)signaler + 8);
+        Module1.FreeObjectHandle((ObjectSlot*)signaler);
     }
 }

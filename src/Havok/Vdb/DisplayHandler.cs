@@ -117,14 +117,13 @@ internal static unsafe partial class VdbInterop
   internal static DisplayHandlerSignaler* DisplayHandlerSignaler_construct(DisplayHandlerSignaler* mem, DisplayHandler owner, hkVdbClient* client)
   {
     Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
-    var self = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect((byte*)mem + 8, signals.DisplayOptionsUpdated, new DisplayOptionsUpdatedHandler(
-      (context, options) => DisplayHandlerSignaler_displayOptionsUpdated((DisplayHandlerSignaler*)self, options)));
+      (context, options) => DisplayHandlerSignaler_displayOptionsUpdated(mem, options)));
     return mem;
   }
 
-  internal static void DisplayHandlerSignaler_displayOptionsUpdated(DisplayHandlerSignaler* e, hkVdbDisplayOptions* options)
+  internal static void DisplayHandlerSignaler_displayOptionsUpdated(DisplayHandlerSignaler* signaler, hkVdbDisplayOptions* options)
   {
     var displayOptions = new DisplayOptionsImpl();
     displayOptions.Up = Module1.ReadVector(&options->m_up);
@@ -132,12 +131,12 @@ internal static unsafe partial class VdbInterop
     displayOptions.UnitSize = options->m_unitSize;
     var args = new DisplayOptionsSetEventArgs();
     args._DisplayOptions = displayOptions;
-    ((DisplayHandler)Module1.GetObjectTarget((ObjectSlot*)e)).OnDisplayOptionsSet(args);
+    ((DisplayHandler)Module1.GetObjectTarget((ObjectSlot*)signaler)).OnDisplayOptionsSet(args);
   }
 
-  internal static void DisplayHandlerSignaler_destruct(DisplayHandlerSignaler* e)
+  internal static void DisplayHandlerSignaler_destruct(DisplayHandlerSignaler* signaler)
   {
-    Native.ReleaseSlot((byte*)e + 8);
-    Module1.FreeObjectHandle((ObjectSlot*)e);
+    Native.ReleaseSlot((byte*)signaler + 8);
+    Module1.FreeObjectHandle((ObjectSlot*)signaler);
   }
 }

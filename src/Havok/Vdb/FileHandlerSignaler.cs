@@ -46,10 +46,9 @@ internal static unsafe partial class NativeMethods
     internal static FileHandlerSignaler* FileHandlerSignaler_Construct(FileHandlerSignaler* mem, FileHandler owner, hkVdbClient* client)
     {
       Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
-      var e = (IntPtr)mem;
       var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
       Native.Connect((byte*)mem + 8, signals.FileReceived, (FileReceivedSignalHandler)((tag, typeName, extensions, data, size) =>
-        FileHandlerSignaler_FileReceived((FileHandlerSignaler*)e, tag, typeName, extensions, data, size)));
+        FileHandlerSignaler_FileReceived(mem, tag, typeName, extensions, data, size)));
       return mem;
     }
 

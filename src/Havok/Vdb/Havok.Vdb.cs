@@ -210,7 +210,7 @@ namespace Havok.Vdb
         /// <summary>
         /// A watch with no object reports id 0.
         /// </summary>
-        public ulong Id { get => _Object is null ? 0 : (ulong)_Object.Id; }
+        public ulong Id { get => _Object is null ? 0 : _Object.Id; }
         public string PropPath { get => _PropPath; }
         /// <summary>
         /// When no title is set, the title falls back to "id:propertyPath", for example
@@ -415,7 +415,7 @@ namespace Havok.Vdb
 
             // The initial tweakability mirrors whether tweaks use the active snapshot. Nonzero
             // means true.
-            _CanTweakObjects = VdbInterop.get_tweaksUseActiveSnapshot(m_objectHandler) != 0 ? true : false;
+            _CanTweakObjects = VdbInterop.get_tweaksUseActiveSnapshot(m_objectHandler) != 0;
 
             // Raw 88-byte native buffer for the signaler; the same size must be passed to bufFree.
             // If the allocation returns null, m_signaler stays null.

@@ -30,22 +30,22 @@ namespace Havok.Vdb
         internal long m_frameCompleted;
         internal hkVdbObjectHandler* m_objectHandler;
 
-        internal static ObjectHandler GetOwner(ObjectHandlerSignaler* e)
+        internal static ObjectHandler GetOwner(ObjectHandlerSignaler* signaler)
         {
-            return Module1.GetWeakReferenceTarget((GCHandleSlot*)&e->m_owner).Target as ObjectHandler;
+            return Module1.GetWeakReferenceTarget((GCHandleSlot*)&signaler->m_owner).Target as ObjectHandler;
         }
 
-        internal static void OnObjectsCmdReceived(ObjectHandlerSignaler* e, hkVdbObjectsCmdType type, hkObjectIdArray* ids, int tag)
+        internal static void OnObjectsCmdReceived(ObjectHandlerSignaler* signaler, hkVdbObjectsCmdType type, hkObjectIdArray* ids, int tag)
         {
-            var args = Module1.GetObjectsChangedArgs(&e->m_changes);
+            var args = Module1.GetObjectsChangedArgs(&signaler->m_changes);
             var idList = Module1.ReadUlongList(ids);
             switch (type)
             {
                 case hkVdbObjectsCmdType.ADDED:
-                    args._ObjectsChangedEvents.Add(new ObjectsAddedEvent { _Ids = idList, _Objects = ReadOnlyObjects(e, idList), _Tag = tag });
+                    args._ObjectsChangedEvents.Add(new ObjectsAddedEvent { _Ids = idList, _Objects = ReadOnlyObjects(signaler, idList), _Tag = tag });
                     break;
                 case hkVdbObjectsCmdType.UPDATED:
-                    args._ObjectsChangedEvents.Add(new ObjectsUpdatedEvent { _Ids = idList, _Objects = ReadOnlyObjects(e, idList) });
+                    args._ObjectsChangedEvents.Add(new ObjectsUpdatedEvent { _Ids = idList, _Objects = ReadOnlyObjects(signaler, idList) });
                     break;
                 case hkVdbObjectsCmdType.REMOVED:
                     args._ObjectsChangedEvents.Add(new ObjectsRemovedEvent { _Ids = idList });
@@ -53,15 +53,15 @@ namespace Havok.Vdb
             }
         }
 
-        internal static void OnConnectivityCmdReceived(ObjectHandlerSignaler* e, ulong fromId, hkObjectIdArray* toIds, int tag)
+        internal static void OnConnectivityCmdReceived(ObjectHandlerSignaler* signaler, ulong fromId, hkObjectIdArray* toIds, int tag)
         {
-            var args = Module1.GetObjectsChangedArgs(&e->m_changes);
+            var args = Module1.GetObjectsChangedArgs(&signaler->m_changes);
             args._ObjectsChangedEvents.Add(new ObjectConnectedEvent { _FromId = fromId, _ToIds = Module1.ReadUlongList(toIds), _Tag = tag });
         }
 
-        internal static void OnObjectCacheEntriesDisposed(ObjectHandlerSignaler* e, hkObjectIdArray* ids)
+        internal static void OnObjectCacheEntriesDisposed(ObjectHandlerSignaler* signaler, hkObjectIdArray* ids)
         {
-            var args = Module1.GetObjectsChangedArgs(&e->m_changes);
+            var args = Module1.GetObjectsChangedArgs(&signaler->m_changes);
             args._ObjectsChangedEvents.Add(new ObjectsDisposedEvent { _Ids = Module1.ReadUlongList(ids) });
         }
 
@@ -69,19 +69,19 @@ namespace Havok.Vdb
         /// A frame with object commands hands its args to the owner; the next frame collects into
         /// fresh args. A frame without any raises nothing.
         /// </summary>
-        internal static void OnFrameCompleted(ObjectHandlerSignaler* e)
+        internal static void OnFrameCompleted(ObjectHandlerSignaler* signaler)
         {
-            var args = Module1.GetObjectsChangedArgs(&e->m_changes);
+            var args = Module1.GetObjectsChangedArgs(&signaler->m_changes);
             if (args.ObjectsChangedEvents.Count > 0)
             {
-                Module1.SetObjectsChangedArgs(&e->m_changes, new ObjectsChangedEventArgs());
-                GetOwner(e).OnObjectsChanged(args);
+                Module1.SetObjectsChangedArgs(&signaler->m_changes, new ObjectsChangedEventArgs());
+                GetOwner(signaler).OnObjectsChanged(args);
             }
         }
 
-        private static IList<VdbReadOnlyObject> ReadOnlyObjects(ObjectHandlerSignaler* e, IList<ulong> ids)
+        private static IList<VdbReadOnlyObject> ReadOnlyObjects(ObjectHandlerSignaler* signaler, IList<ulong> ids)
         {
-            var handler = e->m_objectHandler;
+            var handler = signaler->m_objectHandler;
             return ids.Select(id => (VdbReadOnlyObject)new NativeVdbLiveObject(id, handler)).ToList();
         }
     }
@@ -95,40 +95,39 @@ internal static unsafe partial class VdbInterop
     /// </summary>
     internal static ObjectHandlerSignaler* ObjectHandlerSignaler_new(ObjectHandlerSignaler* mem, ObjectHandler owner, hkVdbClient* client)
     {
-        var e = mem;
-        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&e->m_owner), new WeakReference(owner));
-        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&e->m_disposedObjects), new DisposedObjectRegistry());
-        Module1.AllocObjectHandle((ObjectSlot*)&e->m_changes);
-        Module1.SetObjectsChangedArgs(&e->m_changes, new ObjectsChangedEventArgs());
-        e->m_objectHandler = hkVdbClient_getObjectHandler(client);
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->m_owner), new WeakReference(owner));
+        Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->m_disposedObjects), new DisposedObjectRegistry());
+        Module1.AllocObjectHandle((ObjectSlot*)&mem->m_changes);
+        Module1.SetObjectsChangedArgs(&mem->m_changes, new ObjectsChangedEventArgs());
+        mem->m_objectHandler = hkVdbClient_getObjectHandler(client);
 
         var state = VdbClientState.Of(client);
         var signals = CmdSignals.Of(state.Signals);
-        ObjectsCmdReceivedHandler onObjects = (type, ids, tag) => ObjectHandlerSignaler.OnObjectsCmdReceived(e, type, ids, tag);
-        ObjectCacheEntriesDisposedHandler onDisposed = ids => ObjectHandlerSignaler.OnObjectCacheEntriesDisposed(e, ids);
-        Native.Connect(&e->m_objectsCmd, signals.ObjectsCmdReceived, onObjects);
-        Native.Connect(&e->m_connectivityCmd, signals.ConnectivityCmdReceived, (ConnectivityCmdReceivedHandler)((fromId, toIds, tag) => ObjectHandlerSignaler.OnConnectivityCmdReceived(e, fromId, toIds, tag)));
-        Native.Connect(&e->m_cacheEntriesDisposed, signals.ObjectCacheEntriesDisposed, onDisposed);
-        Native.Connect(&e->m_internalObjectsCmd, signals.InternalObjectsCmdReceived, onObjects);
-        Native.Connect(&e->m_internalCacheEntriesDisposed, signals.InternalObjectCacheEntriesDisposed, onDisposed);
-        Native.Connect(&e->m_connected, state.Connected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseObjectHandlerReady(e, c, use, connection)));
-        Native.Connect(&e->m_frameCompleted, state.FrameCompleted, (FrameCompletedHandler)((context, frame, cmd) => ObjectHandlerSignaler.OnFrameCompleted(e)));
-        return e;
+        ObjectsCmdReceivedHandler onObjects = (type, ids, tag) => ObjectHandlerSignaler.OnObjectsCmdReceived(mem, type, ids, tag);
+        ObjectCacheEntriesDisposedHandler onDisposed = ids => ObjectHandlerSignaler.OnObjectCacheEntriesDisposed(mem, ids);
+        Native.Connect(&mem->m_objectsCmd, signals.ObjectsCmdReceived, onObjects);
+        Native.Connect(&mem->m_connectivityCmd, signals.ConnectivityCmdReceived, (ConnectivityCmdReceivedHandler)((fromId, toIds, tag) => ObjectHandlerSignaler.OnConnectivityCmdReceived(mem, fromId, toIds, tag)));
+        Native.Connect(&mem->m_cacheEntriesDisposed, signals.ObjectCacheEntriesDisposed, onDisposed);
+        Native.Connect(&mem->m_internalObjectsCmd, signals.InternalObjectsCmdReceived, onObjects);
+        Native.Connect(&mem->m_internalCacheEntriesDisposed, signals.InternalObjectCacheEntriesDisposed, onDisposed);
+        Native.Connect(&mem->m_connected, state.Connected, (ConnectionChangedHandler)((c, use, connection) => Module1.RaiseObjectHandlerReady(mem, c, use, connection)));
+        Native.Connect(&mem->m_frameCompleted, state.FrameCompleted, (FrameCompletedHandler)((context, frame, cmd) => ObjectHandlerSignaler.OnFrameCompleted(mem)));
+        return mem;
     }
 
     /// <summary>Unsubscribes and frees the handles, in reverse; the caller frees the block.</summary>
-    internal static void ObjectHandlerSignaler_dispose(ObjectHandlerSignaler* e)
+    internal static void ObjectHandlerSignaler_dispose(ObjectHandlerSignaler* signaler)
     {
-        Native.ReleaseSlot(&e->m_frameCompleted);
-        Module1.ReleaseCeSlotJa(&e->m_connected);
-        Module1.ReleaseBtSlot(&e->m_internalCacheEntriesDisposed);
-        Module1.ReleaseBwSlot(&e->m_internalObjectsCmd);
-        Module1.ReleaseBuSlot(&e->m_cacheEntriesDisposed);
-        Module1.ReleaseBvSlot(&e->m_connectivityCmd);
-        Module1.ReleaseBkSlot(&e->m_objectsCmd);
-        Module1.ReleaseObjectsChangedRef((ObjectsChangedArgsSlotHolder*)&e->m_changes);
-        Module1.ReleaseDisposedRegistryRef((DisposedObjectRegistrySlotHolder*)&e->m_disposedObjects);
-        Module1.FreeWeakObjectHandlerHandle(&e->m_owner);
+        Native.ReleaseSlot(&signaler->m_frameCompleted);
+        Module1.ReleaseCeSlotJa(&signaler->m_connected);
+        Module1.ReleaseBtSlot(&signaler->m_internalCacheEntriesDisposed);
+        Module1.ReleaseBwSlot(&signaler->m_internalObjectsCmd);
+        Module1.ReleaseBuSlot(&signaler->m_cacheEntriesDisposed);
+        Module1.ReleaseBvSlot(&signaler->m_connectivityCmd);
+        Module1.ReleaseBkSlot(&signaler->m_objectsCmd);
+        Module1.ReleaseObjectsChangedRef((ObjectsChangedArgsSlotHolder*)&signaler->m_changes);
+        Module1.ReleaseDisposedRegistryRef((DisposedObjectRegistrySlotHolder*)&signaler->m_disposedObjects);
+        Module1.FreeWeakObjectHandlerHandle(&signaler->m_owner);
     }
 }
 

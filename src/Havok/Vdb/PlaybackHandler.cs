@@ -203,7 +203,7 @@ public sealed partial class PlaybackHandler : IDisposable
 
     // A frame that is not in the list also counts as partial, so callers treat unknown frames as
     // incomplete.
-    return (frm != null) ? ((hkVdbFrame_isPartial(frm) != 0) ? true : false) : true;
+    return (frm != null) ? (hkVdbFrame_isPartial(frm) != 0) : true;
   }
 
   /// <summary>

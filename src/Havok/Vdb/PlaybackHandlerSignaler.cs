@@ -98,12 +98,11 @@ internal static unsafe partial class NativeMethods
   internal static PlaybackHandlerSignaler* PlaybackHandlerSignaler_Construct(PlaybackHandlerSignaler* mem, PlaybackHandler owner, hkVdbClient* client)
   {
     Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->m_owner), owner);
-    var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect(&mem->m_playbackInfoUpdated, signals.PlaybackInfoUpdated, (PlaybackInfoUpdatedSignalHandler)((previous, target, frameEnded) =>
-      PlaybackHandlerSignaler_PlaybackInfoUpdated((PlaybackHandlerSignaler*)e, previous, target, frameEnded)));
+      PlaybackHandlerSignaler_PlaybackInfoUpdated(mem, previous, target, frameEnded)));
     Native.Connect(&mem->m_playbackSave, signals.PlaybackSave, (PlaybackSaveSignalHandler)((connection, action, startFrame, endFrame) =>
-      PlaybackHandlerSignaler_PlaybackSave((PlaybackHandlerSignaler*)e, connection, action, startFrame, endFrame)));
+      PlaybackHandlerSignaler_PlaybackSave(mem, connection, action, startFrame, endFrame)));
     return mem;
   }
 

@@ -112,10 +112,9 @@ internal static unsafe partial class NativeMethods
   {
     Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->m_owner), owner);
     mem->m_processHandler = hkVdbClient_getProcessHandler(client);
-    var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect(&mem->m_processesUpdated, signals.ProcessesUpdated, (ProcessesUpdatedSignalHandler)((change, tag, name, selected) =>
-      ProcessHandlerSignaler_ProcessesUpdated((ProcessHandlerSignaler*)e, change, tag, name, selected)));
+      ProcessHandlerSignaler_ProcessesUpdated(mem, change, tag, name, selected)));
     return mem;
   }
 

@@ -83,28 +83,27 @@ internal static unsafe partial class Hkg
     internal static ProgressReporterSignaler* ProgressReporterSignaler_construct(ProgressReporterSignaler* mem, ProgressReporter owner, hkVdbClient* client)
     {
         Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)mem), owner);
-        var self = (IntPtr)mem;
         var reporter = Native.Get<NativeProgressReporter>(hkVdbClient_getProgressReporter(client));
         Native.Connect((byte*)mem + 8, reporter.WorkEstimateUpdated, new WorkEstimateHandler(
-            (r, estimate) => ProgressReporterSignaler_workEstimateUpdated((ProgressReporterSignaler*)self, estimate)));
+            (r, estimate) => ProgressReporterSignaler_workEstimateUpdated(mem, estimate)));
         return mem;
     }
 
-    internal static void ProgressReporterSignaler_workEstimateUpdated(ProgressReporterSignaler* e, hkVdbWorkEstimate* estimate)
+    internal static void ProgressReporterSignaler_workEstimateUpdated(ProgressReporterSignaler* signaler, hkVdbWorkEstimate* estimate)
     {
         var workEstimate = new WorkEstimate();
         workEstimate._Completed = estimate->m_completed;
         workEstimate._Total = estimate->m_total;
-        var owner = (ProgressReporter)Module1.GetObjectTarget((ObjectSlot*)e);
+        var owner = (ProgressReporter)Module1.GetObjectTarget((ObjectSlot*)signaler);
         owner._WorkEstimate = workEstimate;
         var args = new WorkEstimateUpdatedEventArgs();
         args._WorkEstimate = workEstimate;
         owner.OnWorkEstimateUpdated(args);
     }
 
-    internal static void ProgressReporterSignaler_destruct(ProgressReporterSignaler* e)
+    internal static void ProgressReporterSignaler_destruct(ProgressReporterSignaler* signaler)
     {
-        Native.ReleaseSlot((byte*)e + 8);
-        Module1.FreeObjectHandle((ObjectSlot*)e);
+        Native.ReleaseSlot((byte*)signaler + 8);
+        Module1.FreeObjectHandle((ObjectSlot*)signaler);
     }
 }

@@ -95,11 +95,9 @@ namespace Havok.Vdb
             m_drawFrameTicks = 0;
             #endregion
 
-            // Each channel is a float cast to a byte, which gives RGB 31, 41, 53, a dark blue-grey
-            // background. This is only the default and is applied to the native world in
-            // InitializeHkgDisplayWorld.
-            Color clearColor = Color.FromRgb((byte)(31.0f), (byte)(41.0f), (byte)(53.0f));
-            m_clearColor = clearColor;
+            // RGB 31, 41, 53, a dark blue-grey background. This is only the default and is applied
+            // to the native world in InitializeHkgDisplayWorld.
+            m_clearColor = Color.FromRgb(31, 41, 53);
 
             m_cameraControllers = new List<CameraController>();
             m_cameraNameToCameraProperties = new Dictionary<string, CameraProperties>();
@@ -349,7 +347,7 @@ namespace Havok.Vdb
         public void ClearHighlightedObjects()
         {
             // A null list is passed to mean all objects rather than a specific subset.
-            ClearHighlightedObjects((IList<VdbReadOnlyObject>)null);
+            ClearHighlightedObjects(null);
         }
 
         /// <summary>
@@ -369,7 +367,7 @@ namespace Havok.Vdb
 
             // The count from HighlightObjects becomes true when at least one object was
             // highlighted, for example 1 gives true and 0 gives false.
-            return HighlightObjects(renderObjects) == 0 ? false : true;
+            return HighlightObjects(renderObjects) != 0;
         }
 
         /// <summary>
@@ -387,7 +385,7 @@ namespace Havok.Vdb
             var displayables = new List<VdbReadOnlyObject>();
             displayables.Add(displayable);
 
-            return HighlightObjects(displayables) == 0 ? false : true;
+            return HighlightObjects(displayables) != 0;
         }
 
         /// <summary>
@@ -403,7 +401,7 @@ namespace Havok.Vdb
         {
             // The existing highlight is cleared first, so the result replaces the previous set
             // rather than adding to it. The returned count covers only the new objects.
-            ClearHighlightedObjects((IList<VdbReadOnlyObject>)null);
+            ClearHighlightedObjects(null);
             return HighlightObjects(renderObjects);
         }
 
@@ -419,7 +417,7 @@ namespace Havok.Vdb
         public int SetHighlightedObjects(IList<VdbReadOnlyObject> displayables)
         {
             // This has the same replace semantics as the RenderObject overload.
-            ClearHighlightedObjects((IList<VdbReadOnlyObject>)null);
+            ClearHighlightedObjects(null);
             return HighlightObjects(displayables);
         }
 
@@ -453,7 +451,7 @@ namespace Havok.Vdb
         /// </summary>
         public void ClearSelectedObjects()
         {
-            ClearSelectedObjects((IList<VdbReadOnlyObject>)null);
+            ClearSelectedObjects(null);
         }
 
         /// <summary>
@@ -472,7 +470,7 @@ namespace Havok.Vdb
             renderObjects.Add(renderObject);
 
             // Returns true only when at least one object ended up selected.
-            return SelectObjects(renderObjects) == 0 ? false : true;
+            return SelectObjects(renderObjects) != 0;
         }
 
         /// <summary>
@@ -490,7 +488,7 @@ namespace Havok.Vdb
             var displayables = new List<VdbReadOnlyObject>();
             displayables.Add(displayable);
 
-            return SelectObjects(displayables) == 0 ? false : true;
+            return SelectObjects(displayables) != 0;
         }
 
         /// <summary>
@@ -506,7 +504,7 @@ namespace Havok.Vdb
         {
             // The previous selection is cleared first, so the returned count covers only the
             // objects passed in.
-            ClearSelectedObjects((IList<VdbReadOnlyObject>)null);
+            ClearSelectedObjects(null);
             return SelectObjects(renderObjects);
         }
 
@@ -521,7 +519,7 @@ namespace Havok.Vdb
         ///</returns>
         public int SetSelectedObjects(IList<VdbReadOnlyObject> displayables)
         {
-            ClearSelectedObjects((IList<VdbReadOnlyObject>)null);
+            ClearSelectedObjects(null);
             return SelectObjects(displayables);
         }
 
@@ -530,7 +528,7 @@ namespace Havok.Vdb
         /// </summary>
         public void ClearHighlightedAndSelectedObjects()
         {
-            ClearHighlightedAndSelectedObjects((IList<VdbReadOnlyObject>)null);
+            ClearHighlightedAndSelectedObjects(null);
         }
 
         /// <summary>
@@ -681,7 +679,7 @@ namespace Havok.Vdb
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return RenderObjectCount > 0 ? true : false;
+                return RenderObjectCount > 0;
             }
         }
 

@@ -27,14 +27,13 @@ internal static unsafe partial class Hkg
     {
         Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->surface), owner);
 
-        var e = (IntPtr)mem;
         var window = RenderWindow.Of(hkgVdbPlugin_getWindow(plugin));
-        Native.Connect(&mem->frameSlot, window.TimerTick, (WindowEventHandler)(w => Module1.GetRenderSurfaceTarget(&((RenderSurfaceSignaler*)e)->surface).OnRenderFrame()));
-        Native.Connect(&mem->dragSlot, window.DragThresholdCrossed, (WindowEventHandler)(w => Module1.GetRenderSurfaceTarget(&((RenderSurfaceSignaler*)e)->surface).OnInputDragThresholdCrossed()));
+        Native.Connect(&mem->frameSlot, window.TimerTick, (WindowEventHandler)(w => Module1.GetRenderSurfaceTarget(&mem->surface).OnRenderFrame()));
+        Native.Connect(&mem->dragSlot, window.DragThresholdCrossed, (WindowEventHandler)(w => Module1.GetRenderSurfaceTarget(&mem->surface).OnInputDragThresholdCrossed()));
         var selectionWidget = Native.Get<SelectionWidgetState>(hkgVdbWidgetManager_getSelectionWidget(hkgVdbPlugin_getWidgetManager(plugin)));
-        Native.Connect(&mem->selectionSlot, selectionWidget.SelectionChanged, (SelectionChangedHandler)((widget, info) => RenderSurfaceSignaler_onSelectionChanged((RenderSurfaceSignaler*)e, widget, info)));
+        Native.Connect(&mem->selectionSlot, selectionWidget.SelectionChanged, (SelectionChangedHandler)((widget, info) => RenderSurfaceSignaler_onSelectionChanged(mem, widget, info)));
         var cameraControl = Native.Get<CameraControlState>(hkgVdbPlugin_getCameraControl(plugin));
-        Native.Connect(&mem->cameraSlot, cameraControl.CameraAdded, (CameraAddedHandler)(info => Module1.GetRenderSurfaceTarget(&((RenderSurfaceSignaler*)e)->surface).OnCameraAdded(Marshal.PtrToStringUTF8((IntPtr)hkgVdbCameraInfo_getName(info)))));
+        Native.Connect(&mem->cameraSlot, cameraControl.CameraAdded, (CameraAddedHandler)(info => Module1.GetRenderSurfaceTarget(&mem->surface).OnCameraAdded(Marshal.PtrToStringUTF8((IntPtr)hkgVdbCameraInfo_getName(info)))));
         return mem;
     }
 

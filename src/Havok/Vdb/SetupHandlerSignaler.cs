@@ -82,12 +82,11 @@ internal static unsafe partial class NativeMethods
   internal static SetupHandlerSignaler* SetupHandlerSignaler_Construct(SetupHandlerSignaler* mem, SetupHandler owner, hkVdbClient* client)
   {
     Module1.SetObjectTarget(Module1.AllocObjectHandle((ObjectSlot*)&mem->m_owner), owner);
-    var e = (IntPtr)mem;
     var signals = CmdSignals.Of(VdbClientState.Of(client).Signals);
     Native.Connect(&mem->m_setupInfoUpdated, signals.SetupInfoUpdated, (SetupInfoUpdatedSignalHandler)((clientInfo, serverInfo, capabilities) =>
-      SetupHandlerSignaler_SetupInfoUpdated((SetupHandlerSignaler*)e, clientInfo, serverInfo, capabilities)));
+      SetupHandlerSignaler_SetupInfoUpdated(mem, clientInfo, serverInfo, capabilities)));
     Native.Connect(&mem->m_serverSettingsUpdated, signals.ServerSettingsUpdated, (ServerSettingsUpdatedSignalHandler)((settings, valid) =>
-      SetupHandlerSignaler_ServerSettingsUpdated((SetupHandlerSignaler*)e, settings, valid)));
+      SetupHandlerSignaler_ServerSettingsUpdated(mem, settings, valid)));
     return mem;
   }
 

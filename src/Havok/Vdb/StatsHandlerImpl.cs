@@ -355,9 +355,9 @@ internal static unsafe partial class NativeMethods
   /// <summary>
   /// The tree is built only when PerfStatsReceived has listeners.
   /// </summary>
-  internal static void StatsHandlerSignaler_PerfStatsUpdated(StatsHandlerSignaler* e, hkVdbTimerNode* root)
+  internal static void StatsHandlerSignaler_PerfStatsUpdated(StatsHandlerSignaler* signaler, hkVdbTimerNode* root)
   {
-    var target = SignalerOwner<StatsHandler>(e);
+    var target = SignalerOwner<StatsHandler>(signaler);
     if (target.PerfStatsReceived.HasListeners)
     {
       var tree = new TimerNode(target, null, root);
@@ -369,9 +369,9 @@ internal static unsafe partial class NativeMethods
     }
   }
 
-  internal static void StatsHandlerSignaler_MemStatsUpdated(StatsHandlerSignaler* e, hkVdbMemStats* stats)
+  internal static void StatsHandlerSignaler_MemStatsUpdated(StatsHandlerSignaler* signaler, hkVdbMemStats* stats)
   {
-    var target = SignalerOwner<StatsHandler>(e);
+    var target = SignalerOwner<StatsHandler>(signaler);
     if (target.MemStatsReceived.HasListeners)
     {
       var args = new MemStatsReceivedEventArgs();
@@ -380,9 +380,9 @@ internal static unsafe partial class NativeMethods
     }
   }
 
-  internal static void StatsHandlerSignaler_FrameStatsUpdated(StatsHandlerSignaler* e, hkVdbFrameStats* stats)
+  internal static void StatsHandlerSignaler_FrameStatsUpdated(StatsHandlerSignaler* signaler, hkVdbFrameStats* stats)
   {
-    var target = SignalerOwner<StatsHandler>(e);
+    var target = SignalerOwner<StatsHandler>(signaler);
     if (target.FrameStatsReceived.HasListeners)
     {
       var args = new FrameStatsReceivedEventArgs();
@@ -408,11 +408,11 @@ internal static unsafe partial class NativeMethods
   /// <summary>
   /// Only the ACTIVE use clears the timer tree.
   /// </summary>
-  internal static void StatsHandlerSignaler_Disconnected(StatsHandlerSignaler* e, hkVdbConnectionUse.Enum use)
+  internal static void StatsHandlerSignaler_Disconnected(StatsHandlerSignaler* signaler, hkVdbConnectionUse.Enum use)
   {
     if (use == hkVdbConnectionUse.Enum.ACTIVE)
     {
-      SignalerOwner<StatsHandler>(e).OnTimerNodesCleared();
+      SignalerOwner<StatsHandler>(signaler).OnTimerNodesCleared();
     }
   }
 }
