@@ -1,5 +1,5 @@
 /// <summary>
-/// Size pins the managed layout to the native 96 bytes; the field fills only the start.
+/// Size pins the managed layout to the native 96 bytes; the fields fill only the start.
 /// </summary>
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 96)]
 [System.Runtime.CompilerServices.NativeCppClass]

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Xunit;
-using T = Havok.Vdb.ITimerNode.NodeType;
-using E = Havok.Vdb.ITimerNode.EnabledFlags;
+using NodeType = Havok.Vdb.ITimerNode.NodeType;
+using EnabledFlags = Havok.Vdb.ITimerNode.EnabledFlags;
 
 namespace Havok.Vdb.Tests
 {
@@ -32,10 +32,10 @@ namespace Havok.Vdb.Tests
         }
 
         static TimerData Tree(float solve) =>
-            new TimerData("Root", T.Directory, 0, new float[0], new uint[0],
-                new TimerData("Physics", T.Timer, 0xFF00FF00, new[] { 1f, 2f }, new uint[] { 1, 1 },
-                    new TimerData("Solve", T.Timer, 0, new[] { solve, 0.25f }, new uint[] { 2, 3 })),
-                new TimerData("Render", T.TimerDrawCall, 0, new[] { 4f }, new uint[] { 7 }));
+            new TimerData("Root", NodeType.Directory, 0, new float[0], new uint[0],
+                new TimerData("Physics", NodeType.Timer, 0xFF00FF00, new[] { 1f, 2f }, new uint[] { 1, 1 },
+                    new TimerData("Solve", NodeType.Timer, 0, new[] { solve, 0.25f }, new uint[] { 2, 3 })),
+                new TimerData("Render", NodeType.TimerDrawCall, 0, new[] { 4f }, new uint[] { 7 }));
 
         ITimerNode ReceivePerf(float solve)
         {
@@ -53,14 +53,14 @@ namespace Havok.Vdb.Tests
             var root = ReceivePerf(0.5f);
             var solve = root.FindChild("Physics/Solve");
             Assert.Equal("Root/Physics/Solve", solve.Path);
-            Assert.Equal((T.Timer, "Solve", 0.75f, 5u), (solve.Type, solve.Name, solve.ValueSum, solve.CountSum));
+            Assert.Equal((NodeType.Timer, "Solve", 0.75f, 5u), (solve.Type, solve.Name, solve.ValueSum, solve.CountSum));
             Assert.Equal(new[] { 0.5f, 0.25f }, solve.ThreadData);
             Assert.Equal(new uint[] { 2, 3 }, solve.ThreadDataCount);
             var physics = root.Children[0];
             Assert.Equal(("Root/Physics", 3f, 2u, 5u), (physics.Path, physics.ValueSum, physics.CountSum, physics.TotalChildCallCount));
             Assert.Same(solve, physics.Children[0]);
             Assert.Equal(14u, root.TotalChildCallCount);
-            Assert.Equal(T.TimerDrawCall, root.FindChild("Render").Type);
+            Assert.Equal(NodeType.TimerDrawCall, root.FindChild("Render").Type);
             Assert.Null(root.FindChild("Physics/Broadphase"));
 
             var created = root.FindOrCreateChild("Physics/Broadphase/Pairs");
@@ -75,25 +75,25 @@ namespace Havok.Vdb.Tests
             var solve = ReceivePerf(0.5f).FindChild("Physics/Solve");
             var changed = new List<(StatsHandler, ITimerNode)>();
             m_stats.TimerNodeChanged += (s, n) => changed.Add((s, n));
-            Assert.Equal(E.Default, solve.Enabled);
-            solve.Enabled = E.Default | E.StatLineGraph;
-            solve.Enabled = E.Default | E.StatLineGraph;
+            Assert.Equal(EnabledFlags.Default, solve.Enabled);
+            solve.Enabled = EnabledFlags.Default | EnabledFlags.StatLineGraph;
+            solve.Enabled = EnabledFlags.Default | EnabledFlags.StatLineGraph;
             Assert.Equal(new[] { (m_stats, solve) }, changed);
         }
 
         [Fact]
         public void NextTreeKeepsSettingsUntilDisconnect()
         {
-            ReceivePerf(0.5f).FindChild("Physics/Solve").Enabled = E.StatLineGraph;
+            ReceivePerf(0.5f).FindChild("Physics/Solve").Enabled = EnabledFlags.StatLineGraph;
             var next = ReceivePerf(9f).FindChild("Physics/Solve");
-            Assert.Equal((9.25f, E.StatLineGraph), (next.ValueSum, next.Enabled));
+            Assert.Equal((9.25f, EnabledFlags.StatLineGraph), (next.ValueSum, next.Enabled));
 
             var cleared = new List<StatsHandler>();
             m_stats.TimerNodesCleared += s => cleared.Add(s);
             m_feed.Detach();
             Assert.Equal(new[] { m_stats }, cleared);
             m_feed.Attach(ConnectionKind.Network, "localhost:25001");
-            Assert.Equal(E.Default, ReceivePerf(0.5f).FindChild("Physics/Solve").Enabled);
+            Assert.Equal(EnabledFlags.Default, ReceivePerf(0.5f).FindChild("Physics/Solve").Enabled);
         }
 
         [Fact]

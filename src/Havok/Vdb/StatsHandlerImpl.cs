@@ -19,8 +19,8 @@ public delegate void TimerNodesClearedEventHandler(StatsHandler sender);
 
 /// <summary>
 /// Raises the perf, memory and frame statistics the client receives. It keeps the last timer
-/// tree until the client disconnects; a new tree keeps the Enabled and Color of the nodes whose
-/// paths were in the tree before.
+/// tree until the client disconnects; a new tree keeps the Enabled of the nodes whose paths were
+/// in the tree before, and their Color where the user set it.
 /// </summary>
 public sealed unsafe partial class StatsHandler : IDisposable
 {
