@@ -815,8 +815,8 @@ internal unsafe partial class Module1
     {
         unsafe
         {
-            var geometryControl = hkgVdbRenderManager_getGeometryControl(hkgVdbPlugin_getRenderManager(*(long*)plugin));
-            var selectionWidget = hkgVdbWidgetManager_getSelectionWidget(hkgVdbPlugin_getWidgetManager(*(long*)plugin));
+            var geometryControl = Hkg.hkgVdbRenderManager_getGeometryControl(Hkg.hkgVdbPlugin_getRenderManager((hkgVdbPlugin*)*(long*)plugin));
+            var selectionWidget = Hkg.hkgVdbWidgetManager_getSelectionWidget(Hkg.hkgVdbPlugin_getWidgetManager((hkgVdbPlugin*)*(long*)plugin));
             var renderObject = new RenderObjectImpl(geometryControl, selectionWidget, *key, -1);
             return Tuple.Create(*key, (RenderObject)renderObject);
         }

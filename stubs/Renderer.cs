@@ -516,11 +516,6 @@ internal unsafe partial class Module1
         var panel = GetPanelTarget(Hkg.hkgWindowWpf_getPanelRef(window));
         RenderWindow.Of((hkgWindow*)window).Resize((int)panel.ActualWidth, (int)panel.ActualHeight);
     }
-
-    internal static hkgVdbRenderManager* hkgVdbPlugin_getRenderManager(long plugin) { return Hkg.hkgVdbPlugin_getRenderManager((hkgVdbPlugin*)plugin); }
-    internal static hkgVdbGeometryControl* hkgVdbRenderManager_getGeometryControl(hkgVdbRenderManager* renderManager) { return Hkg.hkgVdbRenderManager_getGeometryControl(renderManager); }
-    internal static hkgVdbWidgetManager* hkgVdbPlugin_getWidgetManager(long plugin) { return Hkg.hkgVdbPlugin_getWidgetManager((hkgVdbPlugin*)plugin); }
-    internal static hkgVdbSelectionWidget* hkgVdbWidgetManager_getSelectionWidget(hkgVdbWidgetManager* widgetManager) { return Hkg.hkgVdbWidgetManager_getSelectionWidget(widgetManager); }
 }
 
 internal sealed unsafe partial class ServerFeed
